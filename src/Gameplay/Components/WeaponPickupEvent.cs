@@ -1,0 +1,80 @@
+using System;
+using GarageGames.Torque.XNA;
+using GarageGames.Torque.T2D;
+using GarageGames.Torque.Core;
+using Microsoft.Xna.Framework;
+using GarageGames.Torque.Util;
+using GarageGames.Torque.MathUtil;
+using GarageGames.Torque.Sim;
+using BreakLimit.Globals;
+using BreakLimit.Interface.Text;
+using BreakLimit.Gameplay.Classes;
+
+namespace BreakLimit.Gameplay.Components
+{
+    public class WeaponPickupEvent : DelayedEvent
+    {
+        Vector2 position;
+        Vector2 move;
+        Vector2 origin;
+        string text;
+        float transitionColor;
+        float transitionMove;
+        float moveTime, totalTime;
+        Weapon weapon;
+
+        public WeaponPickupEvent(float iDelay, Vector2 startPos, Vector2 endPos, Weapon weap)
+            : base(iDelay)
+        {
+            Expired = false;
+            DelayTime = iDelay;
+            totalTime = iDelay;
+            position = startPos;
+            move = endPos - startPos;
+            moveTime = 0f;
+            weapon=weap.Clone();
+            text = weap.WeaponName;
+            origin = Fonts.TextFont.MeasureString(text) / 2;
+            Event = new EventHandler<EventArgs>(Expire);
+            GameObjects.CurrentGame.Ship.Weapon.Inherit(weapon);
+        }
+
+        public void Expire(object sender, EventArgs e)
+        {
+            return;
+        }
+
+        public override void Update(GameTime time)
+        {
+            base.Update(time);
+
+            if (!Expired)
+            {
+                moveTime += (float)time.ElapsedGameTime.TotalSeconds;
+                transitionColor = moveTime / (totalTime * .75f);
+                if (transitionColor > 1.0f)
+                    transitionColor = 1.0f;
+                transitionMove = moveTime / totalTime;
+                if (transitionMove > .75f)
+                {
+                    transitionColor =
+                        (1 - ((transitionMove - .75f) / (totalTime * .25f)));
+                }
+            }
+        }
+
+        public override void Draw()
+        {
+            TextHelper.DrawText(Game.ScreenManager.SpriteBatch,
+                Fonts.TextFont,
+                text,
+                new Color(.25f, .396f, .75f, transitionColor),
+                 new Color(.792f, .952f, 1.0f, transitionColor),
+                 1.0f,
+                 0.0f,
+                 position + new Vector2(move.X * (transitionMove * (float)System.Math.Sqrt((2 - transitionMove))),
+                 move.Y * (transitionMove * (float)System.Math.Sqrt(transitionMove))),
+                 origin);
+        }
+    }
+}

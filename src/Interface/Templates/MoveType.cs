@@ -1,0 +1,13 @@
+namespace BreakLimit.Interface.Templates
+{
+    public enum MoveType
+    {
+        Left,
+        Right,
+        Up,
+        Down,
+        Set,
+        Switch,
+        Cancel,
+    }
+}

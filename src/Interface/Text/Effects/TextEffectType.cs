@@ -1,0 +1,8 @@
+namespace BreakLimit.Interface.Text.Effects
+{
+    public enum TextEffectType
+    {
+        FadeLeft,
+        RotatedDropFlash,
+    }
+}
