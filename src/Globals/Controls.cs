@@ -14,6 +14,11 @@ namespace BreakLimit.Globals
     /// </summary>
     public static class Controls
     {
+        public static class Players
+        {
+            public const int ScreenManager = 0;
+        }
+
         #region PrimaryControls
 
         /// <summary>

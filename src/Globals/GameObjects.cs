@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework.Input;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -15,7 +14,6 @@ using BreakLimit.Interface.Screens;
 using System.Xml.Serialization;
 using BreakLimit.Interface.Templates;
 using EasyStorage;
-using BreakLimit.Interface.Components;
 using BreakLimit.Gameplay.Components;
 
 namespace BreakLimit.Globals

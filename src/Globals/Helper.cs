@@ -7,25 +7,27 @@ using Microsoft.Xna.Framework.GamerServices;
 
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.GUI;
 
-using System.Runtime.Serialization.Formatters.Soap;
 using System.Xml.Serialization;
 
-using GarageGames.Torque.Audio;
 using BreakLimit.Interface.Templates;
 using BreakLimit.Interface.Text;
-using BreakLimit.Interface.Font;
 
 namespace BreakLimit.Globals
 {
     public static class Helper
     {
+        public enum ColorSet
+        {
+            Gradient1,
+            Gradient2
+        }
+
         public const float _shave = 0.05f;
         public static Vector2 RotateVector(Vector2 move, float angle)
         {

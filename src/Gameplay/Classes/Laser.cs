@@ -5,7 +5,6 @@
  * stretches the beam from the start to the strike point. SetUp must run before MoveLaser.
  */
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;

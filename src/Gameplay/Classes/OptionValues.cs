@@ -32,7 +32,7 @@ namespace BreakLimit.Gameplay.Classes
         /// </summary>
         public void SetStarting()
         {
-            if (Game.DisplayMode == DisplayMode.HighDefinition)
+            if (Game.DisplayMode == Game.ViewMode.HD)
             {
                 ViewShift = new Rectangle(96, 72, Helper.ScreenWidth - (96 * 2), Helper.ScreenHeight - (72 * 2));
             }
@@ -48,7 +48,7 @@ namespace BreakLimit.Gameplay.Classes
         {
             if (ViewShift.Height > Helper.ScreenHeight || ViewShift.Height < Helper.ScreenHeight - (72 * 2))
             {
-                if (Game.DisplayMode == DisplayMode.HighDefinition)
+                if (Game.DisplayMode == Game.ViewMode.HD)
                 {
                     ViewShift = new Rectangle(96, 72, Helper.ScreenWidth - (96 * 2), Helper.ScreenHeight - (72 * 2));
                 }

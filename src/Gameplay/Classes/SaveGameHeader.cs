@@ -124,7 +124,7 @@ namespace BreakLimit.Gameplay.Classes
         }
         public void SetDraw()
         {
-            if (Game.DisplayMode == DisplayMode.Action)
+            if (Game.DisplayMode == Game.ViewMode.SD)
             {
                 for (int k = 0; k < 5; k++)
                 {

@@ -1,4 +1,3 @@
-using BreakLimit.Interface.Font;
 using BreakLimit.Interface.Text;
 using BreakLimit.Globals;
 using Microsoft.Xna.Framework.Graphics;

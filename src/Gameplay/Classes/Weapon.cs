@@ -60,16 +60,16 @@ namespace BreakLimit.Gameplay.Classes
 
       switch (Type)
       {
-        case Gameplay.WeaponType.Standard:
+        case WeaponType.Standard:
           projType = Game.Player.Components.FindComponent<ShipMovementComponent>().Bullets.BulletTypes[0];
           break;
-        case Gameplay.WeaponType.Spread3:
+        case WeaponType.Spread3:
           projType = Game.Player.Components.FindComponent<ShipMovementComponent>().Bullets.BulletTypes[0];
           break;
-        case Gameplay.WeaponType.Beam:
+        case WeaponType.Beam:
           projType = Game.Player.Components.FindComponent<ShipMovementComponent>().Bullets.BulletTypes[1];
           break;
-        case Gameplay.WeaponType.Spread5:
+        case WeaponType.Spread5:
           projType = Game.Player.Components.FindComponent<ShipMovementComponent>().Bullets.BulletTypes[2];
           break;
       }
@@ -127,19 +127,19 @@ namespace BreakLimit.Gameplay.Classes
       {
         switch (Type)
         {
-          case Gameplay.WeaponType.Standard:
+          case WeaponType.Standard:
             Laser.Active = false;
             DefaultShot(shooter, thrust, fireDir);
             break;
-          case Gameplay.WeaponType.Spread5:
+          case WeaponType.Spread5:
             Laser.Active = false;
             PlasmaShot(shooter, thrust, fireDir);
             break;
-          case Gameplay.WeaponType.Spread3:
+          case WeaponType.Spread3:
             Laser.Active = false;
             TriShot(shooter, thrust, fireDir);
             break;
-          case Gameplay.WeaponType.Beam:
+          case WeaponType.Beam:
             Laser.Active = true;
             LaserShot(shooter, thrust, fireDir);
             break;

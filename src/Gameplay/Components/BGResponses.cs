@@ -1,8 +1,6 @@
 using System;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.Core.Xml;
 using Microsoft.Xna.Framework;
 using BreakLimit.Gameplay.Classes;
 using BreakLimit.Globals;

@@ -3,7 +3,6 @@ using System.Linq;
 using BreakLimit.Gameplay.Classes;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Materials;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
@@ -11,7 +10,6 @@ using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
-using GarageGames.Torque.Core.MField;
 
 namespace BreakLimit.Gameplay.Components
 {

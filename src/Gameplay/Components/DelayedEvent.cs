@@ -4,7 +4,6 @@ using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using BreakLimit.Globals;
 

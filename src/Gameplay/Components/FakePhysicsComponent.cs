@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;

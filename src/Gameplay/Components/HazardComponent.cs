@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;

@@ -54,7 +54,7 @@ namespace BreakLimit.Gameplay.Components
         {
             if (_sceneCams[slot] != null)
             {
-                Game.Instance.SceneLoader.Unload(unloadScene);
+                BreakLimit.Game.Instance.SceneLoader.Unload(unloadScene);
             }
         }
 
@@ -86,7 +86,7 @@ namespace BreakLimit.Gameplay.Components
             if (_slot == 2)
             {
                 // Reset her up.
-                Game.Instance.OnLoadedCallback(_sceneCams[_slot], _slot);
+                BreakLimit.Game.Instance.OnLoadedCallback(_sceneCams[_slot], _slot);
             }
 
             if (OnLoaded != null)
@@ -102,7 +102,7 @@ namespace BreakLimit.Gameplay.Components
             if (_sceneCams[slot] != null)
             {
                 // Reset her up.
-                Game.Instance.OnLoadedCallback(_sceneCams[slot], slot);
+                BreakLimit.Game.Instance.OnLoadedCallback(_sceneCams[slot], slot);
             }
             else
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GameUtil;
@@ -870,7 +869,7 @@ namespace BreakLimit.Gameplay.Components
                     DefaultWeapon.InitialRank();
 
                     //Adjust Collision for Mode
-                    if (Game.DisplayMode == MPHelper.eDisplayMode.Fixed)
+                    if (Game.DisplayMode == Game.ViewMode.SD)
                     {
                         SceneObject.Size = new Vector2(150.130f, 115.703f);
                     }
@@ -919,7 +918,7 @@ namespace BreakLimit.Gameplay.Components
                     DefaultWeapon.InitialRank();
 
                     //Adjust Collision for Mode
-                    if (Game.DisplayMode == MPHelper.eDisplayMode.Fixed)
+                    if (Game.DisplayMode == Game.ViewMode.SD)
                     {
                         SceneObject.Size = new Vector2(150.130f, 115.703f);
                     }

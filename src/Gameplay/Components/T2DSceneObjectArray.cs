@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Sim;
 using BreakLimit.Globals;
 using Helper = BreakLimit.Globals.Helper;

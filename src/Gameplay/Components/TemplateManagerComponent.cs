@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SceneGraph;
 using Microsoft.Xna.Framework;
 
 using BreakLimit.Globals;

@@ -13,10 +13,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.TGE.GameCore;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework;
 
@@ -45,7 +43,7 @@ namespace BreakLimit.Gameplay.Components
         }
 
         /// <summary>
-        /// A DamageableComponent on this object whose Spawn is not EnemyTypes.None chooses the
+        /// A DamageableComponent on this object whose Spawn is not SpawnType.None chooses the
         /// store path, and it sets the type that PerformSpawn fetches.
         /// </summary>
         public T2DSceneObject Template
@@ -115,7 +113,7 @@ namespace BreakLimit.Gameplay.Components
             T2DSceneObject cloned = null;
             
             //if the spawner has no spawn attribute, clone the template given
-            if (spawner == null || spawner.Spawn == EnemyTypes.None)
+            if (spawner == null || spawner.Spawn == SpawnType.None)
             {
                 if (Template != null)
                 {

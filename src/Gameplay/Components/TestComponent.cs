@@ -7,10 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.TGE.GameCore;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework;
 

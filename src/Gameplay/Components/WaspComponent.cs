@@ -4,7 +4,6 @@ using GarageGames.Torque.Core;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GameUtil;
 using BreakLimit.Globals;
@@ -59,7 +58,7 @@ namespace BreakLimit.Gameplay.Components
 					{
 						GarageGames.Torque.GameUtil.SoundManager.Instance.PlaySound("BreakLimit", "wasp_death");
 					}
-					if (Explosion != SpawnType.none)
+					if (Explosion != SpawnType.None)
 					{
 						BGResponses.PlayEffect(Explosion, SceneObject.Position);
 					}
@@ -69,7 +68,7 @@ namespace BreakLimit.Gameplay.Components
 						Game.EventManager.AddScore(1, Helper.ScreenCenter + location, new Vector2(1200, 80), (int)(Points * (GameObjects.CurrentGame.Ship.Thrust / 10f)));
 					else
 						GameObjects.CurrentGame.CurrentScore.Score += (int)(Points * (GameObjects.CurrentGame.Ship.Thrust / 10f));
-					if (Spawn == SpawnType.none)
+					if (Spawn == SpawnType.None)
 					{
 						base.Owner.MarkForDelete = true;
 					}

@@ -1,17 +1,11 @@
 using BreakLimit.Gameplay.Classes;
-using BreakLimit.Gameplay.States;
 using BreakLimit.Globals;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using System.Xml.Serialization;
-using GarageGames.Torque.Core.MField;
-using GarageGames.Torque.MathUtil.MField;
-using GarageGames.Torque.Materials.MField;
-using GarageGames.Torque.Util.MField;
 
 namespace BreakLimit.Gameplay.Components
 {

@@ -9,16 +9,10 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.Material;
-using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.PathControl;
-using GarageGames.Torque.RenderUtility;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
 using BreakLimit.Globals;
-using Events = BreakLimit.Interface.Templates.Events;
 using Helper = BreakLimit.Globals.Helper;
 
 namespace BreakLimit.Gameplay.Components

@@ -6,11 +6,9 @@ using Microsoft.Xna.Framework.Storage;
 using EasyStorage;
 
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.T3D;
 
 using BreakLimit.Globals;
 using BreakLimit.Gameplay.Classes;

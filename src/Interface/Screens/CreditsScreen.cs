@@ -17,6 +17,7 @@ using Microsoft.Xna.Framework.Input;
 
 using GarageGames.Torque.Core;
 using BreakLimit.Gameplay;
+using BreakLimit.Interface.Templates;
 using BreakLimit.Interface.Text;
 using GarageGames.Torque.Sim;
 
@@ -79,6 +80,19 @@ namespace BreakLimit.Interface.Screens
     /// </summary>
     public class CreditsScreen : GameScreen
     {
+        enum GamePadActions
+        {
+            Increase = 1,
+            Decrease = 2,
+            Fire = 2048
+        }
+
+        enum GamePadMoves
+        {
+            MoveL = 16384,
+            MoveR = (int)GarageGames.Torque.Platform.XGamePadDevice.GamePadObjects.RightThumbY
+        }
+
         /// <summary>
         /// Entries are drawn in list order.
         /// </summary>

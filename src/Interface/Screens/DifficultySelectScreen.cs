@@ -7,10 +7,10 @@ namespace BreakLimit.Interface.Screens
     using BreakLimit.Gameplay.Classes;
     using GarageGames.Torque.Core;
     using GarageGames.Torque.GameUtil;
-    using GarageGames.Torque.MathUtil;
     using GarageGames.Torque.Sim;
     using GarageGames.Torque.T2D;
     using Microsoft.Xna.Framework;
+    using Game = BreakLimit.Game;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.Graphics;
@@ -25,7 +25,7 @@ namespace BreakLimit.Interface.Screens
         /// Constructor.
         /// </summary>
         public DifficultySelectScreen()
-            : base("Difficulty")
+            : base()
         {
             MenuEntries.Clear();
 

@@ -253,13 +253,13 @@ namespace BreakLimit.Interface.Screens
                 }
                 else
                 {
-                    PopUpMenuScreen pmenu = new PopUpMenuScreen("No scores yet, maybe you should practice some more?", Globals.Fonts.TextFont, "Yeah, I'll do that.");
+                    PopUpMenuScreen pmenu = new PopUpMenuScreen("No scores yet, maybe you should practice some more?", Globals.Fonts.TextFont, new string[] { "Yeah, I'll do that." });
                     ScreenManager.AddScreen(pmenu);
                 }
             }
             else
             {
-                PopUpMenuScreen pmenu = new PopUpMenuScreen("Looks like you can't have any friends, sorry.", Globals.Fonts.TextFont, "Let me get my other account.");
+                PopUpMenuScreen pmenu = new PopUpMenuScreen("Looks like you can't have any friends, sorry.", Globals.Fonts.TextFont, new string[] { "Let me get my other account." });
                 ScreenManager.AddScreen(pmenu);
             }
         }
@@ -313,7 +313,7 @@ namespace BreakLimit.Interface.Screens
             switch (BreakLimit.Globals.GameObjects.CurrentGame.System)
             {
                 case -1:
-                    if (Game.DisplayMode == Game.ViewMode.Normal)
+                    if (Game.DisplayMode == Game.ViewMode.SD)
                     {
                         Game.Instance.ChangeLevel("data\\levels\\title.txscene", 2);
                     }
@@ -416,7 +416,7 @@ namespace BreakLimit.Interface.Screens
             ScreenManager.DrawRectangle(rect, fade);
 
             float yAdj = 0f;
-            if (Game.DisplayMode == Game.ViewMode.Normal)
+            if (Game.DisplayMode == Game.ViewMode.SD)
             {
                 yAdj = 50f; 
             }

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.GamerServices;
 
 using BreakLimit.Gameplay.Classes;
 using BreakLimit.Interface.Templates;
+using BreakLimit.Interface.Text;
 using BreakLimit.Globals;
 #endregion
 

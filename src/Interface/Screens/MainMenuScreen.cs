@@ -9,11 +9,9 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.T3D;
 
 
 using BreakLimit;
@@ -252,7 +250,7 @@ namespace BreakLimit.Interface.Screens {
             ExitScreen();
             switch (GameObjects.CurrentGame.System) {
                 case -1:
-                    if (Game.DisplayMode == Game.RenderMode.Movie)
+                    if (Game.DisplayMode == Game.ViewMode.SD)
                         Game.Instance.ChangeLevel("data\\levels\\title.txscene", 2);
                     else
                         Game.Instance.ChangeLevel("data\\levels\\titleHD.txscene", 2);

@@ -7,10 +7,10 @@ namespace BreakLimit.Interface.Screens
 	using BreakLimit.Interface.Text;
     using GarageGames.Torque.Core;
     using GarageGames.Torque.GameUtil;
-    using GarageGames.Torque.MathUtil;
     using GarageGames.Torque.Sim;
     using GarageGames.Torque.T2D;
     using Microsoft.Xna.Framework;
+    using Game = BreakLimit.Game;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.Graphics;
@@ -32,7 +32,7 @@ namespace BreakLimit.Interface.Screens
         /// Constructor.
         /// </summary>
         public OptionsMenuScreen(string exitString)
-            : base("Options")
+            : base()
         {
             GameObjects.ColorOverride = true;
             MenuEntries.Clear();

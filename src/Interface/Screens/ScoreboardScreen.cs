@@ -23,7 +23,6 @@ using DalriNo;
 using BreakLimit.Globals;
 using BreakLimit.Gameplay.Components;
 using BreakLimit.Gameplay.Classes;
-using BreakLimit.States;
 using BreakLimit.Interface.Templates;
 using BreakLimit.Interface.Text;
 

@@ -253,7 +253,7 @@ namespace BreakLimit.Interface.Screens
             {
                 AddMenuEntry(Entries[i]);
 
-                message += MenuEntries[0].MenuEntry;
+                message += MenuEntries[i].MenuEntry;
                 if ((i + 1) != Entries.Length)
                     message += "\n";
             }

@@ -141,7 +141,7 @@ namespace BreakLimit.Interface.Templates
             UpdateTransition(elapsedTime);
             if (Transition > 0)
             {
-                if (Game.DisplayMode == ScreenMode.Small)
+                if (Game.DisplayMode == Game.ViewMode.SD)
                     TextHelper.DrawText(spriteBatch, Fonts.TextFont, qtyStr, fade, new Color(color, TransitionPosition),
                     scale, 0f, Position + new Vector2((TransitionPosition * 25) + 100, 0), Origin);
                 else TextHelper.DrawText(spriteBatch, Fonts.TextFont, qtyStr, fade, new Color(color, TransitionPosition),

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Util;
 using BreakLimit.Globals;
 using BreakLimit.Interface.Text;

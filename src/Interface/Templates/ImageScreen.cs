@@ -1,7 +1,6 @@
 using System;
 using BreakLimit.Globals;
 using BreakLimit.Interface.Text;
-using BreakLimit.Screens;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
@@ -22,6 +21,12 @@ namespace BreakLimit.Interface.Templates
 
         public static ContentManager Manager;
         private static string usageText = "Press [A] for next screen";
+
+        enum Actions
+        {
+            MenuSelect = 1024,
+            Cancel = 2048
+        }
 
         public ImageScreen(string texture, string usage, double transitionOnTime, double transitionOffTime)
         {
@@ -61,14 +66,14 @@ namespace BreakLimit.Interface.Templates
             Controls.UnbindAllInput();
             ControlInt = Helper.GetNewInt();
             Controls.ControlOwner = ControlInt;
-            Controls.MenuInput.BindAction(Controls.GamerInput, (uint)Actions.Cancel, MenuCancel);
-            Controls.MenuInput.BindAction(Controls.GamerInput, (uint)Actions.MenuSelect, MenuSelect);
+            Controls.MenuInput.BindAction(Controls.GamerInput, (int)Actions.Cancel, MenuCancel);
+            Controls.MenuInput.BindAction(Controls.GamerInput, (int)Actions.MenuSelect, MenuSelect);
             
             int keyboardPort = InputManager.Instance.FindDevice(Controls.Keyboard);
             if (keyboardPort >= 0)
             {
-                Controls.MenuInput.BindAction(keyboardPort, (uint)Keys.F, MenuCancel);
-                Controls.MenuInput.BindAction(keyboardPort, (uint)Keys.Space, MenuSelect);
+                Controls.MenuInput.BindAction(keyboardPort, (int)Keys.F, MenuCancel);
+                Controls.MenuInput.BindAction(keyboardPort, (int)Keys.Space, MenuSelect);
             }
         }
 

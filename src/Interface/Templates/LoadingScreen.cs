@@ -17,7 +17,6 @@ using BreakLimit.Globals;
 using BreakLimit.Interface.Text;
 using BreakLimit.Gameplay.Components;
 using Helper = BreakLimit.Globals.Helper;
-using Events = BreakLimit.Gameplay.Components.Events;
 using BreakLimit.Gameplay.Classes;
 #endregion
 

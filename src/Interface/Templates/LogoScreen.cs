@@ -1,7 +1,6 @@
 using System;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.RenderUtil;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;

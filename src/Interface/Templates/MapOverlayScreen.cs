@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using BreakLimit.Globals;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.RenderManager;
 using Microsoft.Xna.Framework.Storage;
 using BreakLimit.Gameplay.Classes;
 using BreakLimit.Gameplay.Storage;

@@ -9,7 +9,6 @@ using BreakLimit.Interface.Templates;
 using BreakLimit.Globals;
 using BreakLimit.Interface.Text;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.MathUtil;
 namespace BreakLimit.Interface.Templates
 {
     public abstract class MenuScreen : GameScreen

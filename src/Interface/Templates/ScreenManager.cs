@@ -141,7 +141,7 @@ namespace BreakLimit.Interface.Templates
 
             // Key 0 sets up the pair that Update brackets with After(0) at its start and Before(0)
             // at its end.
-            Globals.GameObjects.Monitor.AllocatePair((Int64)0, "TorqueX");
+            Globals.GameObjects.Monitor.AllocatePair(0, "TorqueX");
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace BreakLimit.Interface.Templates
         {
             // Opens the per-frame bracket on key 0, closed by Before(0) as the last step of
             // Update.
-            Globals.GameObjects.Monitor.After((Int64)0);
+            Globals.GameObjects.Monitor.After(0);
 
             this.LastTime = gameTime;
 
@@ -341,7 +341,7 @@ namespace BreakLimit.Interface.Templates
                 BreakLimit.Game.OnlineSyncManager.stop(null);
             }
 
-            BreakLimit.Globals.GameObjects.Monitor.Before((Int64)0);
+            BreakLimit.Globals.GameObjects.Monitor.Before(0);
         }
         /// <summary>
         /// Called as the completion of a sync stop; it reads the signed-in gamer again at that

@@ -13,5 +13,6 @@ namespace BreakLimit.Interface.Text
         ButtonLB,
         ButtonRT,
         ButtonLT,
+        MaxAmount
     }
 }

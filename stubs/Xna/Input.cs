@@ -1,0 +1,359 @@
+// Stands in for XNA 3.1 (Microsoft.Xna.Framework.Input). Player one's pad and the keyboard are fed from standard
+// input (captured when Game.Run starts), one line at a time:
+//   a Buttons name (e.g. "Start", "A", "DPadDown", "LeftTrigger"), or several on one line, held together;
+//   "key NAME" with a Keys name (e.g. "key Space"), which may be mixed with buttons on one line;
+//     both are held for 6 frames, then released for 6 idle frames before the next line;
+//   "wait SECONDS": that much game time with nothing held.
+// Blank lines and lines starting with '#' are skipped; an unknown line prints an error line and is skipped.
+// Thumbstick-direction buttons also push that stick fully (+-1); trigger buttons pull the trigger fully (1).
+// The other pads are connected and idle.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+
+namespace Microsoft.Xna.Framework.Input
+{
+	[Flags]
+	public enum Buttons
+	{
+		DPadUp = 1,
+		DPadDown = 2,
+		DPadLeft = 4,
+		DPadRight = 8,
+		Start = 16,
+		Back = 32,
+		LeftStick = 64,
+		RightStick = 128,
+		LeftShoulder = 256,
+		RightShoulder = 512,
+		BigButton = 2048,
+		A = 4096,
+		B = 8192,
+		X = 16384,
+		Y = 32768,
+		LeftThumbstickLeft = 2097152,
+		RightTrigger = 4194304,
+		LeftTrigger = 8388608,
+		RightThumbstickUp = 16777216,
+		RightThumbstickDown = 33554432,
+		RightThumbstickRight = 67108864,
+		RightThumbstickLeft = 134217728,
+		LeftThumbstickUp = 268435456,
+		LeftThumbstickDown = 536870912,
+		LeftThumbstickRight = 1073741824,
+	}
+
+	// Windows virtual-key codes.
+	public enum Keys
+	{
+		None = 0, Back = 8, Tab = 9, Enter = 13, Pause = 19, CapsLock = 20, Escape = 27, Space = 32,
+		PageUp = 33, PageDown = 34, End = 35, Home = 36, Left = 37, Up = 38, Right = 39, Down = 40,
+		Insert = 45, Delete = 46,
+		D0 = 48, D1 = 49, D2 = 50, D3 = 51, D4 = 52, D5 = 53, D6 = 54, D7 = 55, D8 = 56, D9 = 57,
+		A = 65, B = 66, C = 67, D = 68, E = 69, F = 70, G = 71, H = 72, I = 73, J = 74, K = 75, L = 76, M = 77,
+		N = 78, O = 79, P = 80, Q = 81, R = 82, S = 83, T = 84, U = 85, V = 86, W = 87, X = 88, Y = 89, Z = 90,
+		NumPad0 = 96, NumPad1 = 97, NumPad2 = 98, NumPad3 = 99, NumPad4 = 100, NumPad5 = 101, NumPad6 = 102,
+		NumPad7 = 103, NumPad8 = 104, NumPad9 = 105, Multiply = 106, Add = 107, Subtract = 109, Decimal = 110,
+		Divide = 111,
+		F1 = 112, F2 = 113, F3 = 114, F4 = 115, F5 = 116, F6 = 117, F7 = 118, F8 = 119, F9 = 120, F10 = 121,
+		F11 = 122, F12 = 123,
+		LeftShift = 160, RightShift = 161, LeftControl = 162, RightControl = 163, LeftAlt = 164, RightAlt = 165,
+		OemSemicolon = 186, OemPlus = 187, OemComma = 188, OemMinus = 189, OemPeriod = 190, OemQuestion = 191,
+		OemTilde = 192, OemOpenBrackets = 219, OemPipe = 220, OemCloseBrackets = 221, OemQuotes = 222,
+	}
+
+	public enum ButtonState
+	{
+		Released = 0,
+		Pressed = 1,
+	}
+
+	public struct GamePadButtons
+	{
+		Buttons buttons;
+
+		internal GamePadButtons(Buttons buttons)
+		{
+			this.buttons = buttons;
+		}
+
+		ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+		public ButtonState A { get { return Get(Buttons.A); } }
+		public ButtonState B { get { return Get(Buttons.B); } }
+		public ButtonState X { get { return Get(Buttons.X); } }
+		public ButtonState Y { get { return Get(Buttons.Y); } }
+		public ButtonState Back { get { return Get(Buttons.Back); } }
+		public ButtonState Start { get { return Get(Buttons.Start); } }
+		public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
+		public ButtonState LeftShoulder { get { return Get(Buttons.LeftShoulder); } }
+		public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
+		public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
+		public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
+	}
+
+	public struct GamePadDPad
+	{
+		Buttons buttons;
+
+		internal GamePadDPad(Buttons buttons)
+		{
+			this.buttons = buttons;
+		}
+
+		ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+		public ButtonState Up { get { return Get(Buttons.DPadUp); } }
+		public ButtonState Down { get { return Get(Buttons.DPadDown); } }
+		public ButtonState Left { get { return Get(Buttons.DPadLeft); } }
+		public ButtonState Right { get { return Get(Buttons.DPadRight); } }
+	}
+
+	public struct GamePadThumbSticks
+	{
+		internal GamePadThumbSticks(Vector2 left, Vector2 right)
+			: this()
+		{
+			Left = left;
+			Right = right;
+		}
+
+		public Vector2 Left { get; private set; }
+		public Vector2 Right { get; private set; }
+	}
+
+	public struct GamePadTriggers
+	{
+		internal GamePadTriggers(float left, float right)
+			: this()
+		{
+			Left = left;
+			Right = right;
+		}
+
+		public float Left { get; private set; }
+		public float Right { get; private set; }
+	}
+
+	public struct GamePadState
+	{
+		Buttons pressed;
+
+		internal GamePadState(Buttons pressed)
+			: this()
+		{
+			this.pressed = pressed;
+			IsConnected = true;
+			Buttons = new GamePadButtons(pressed);
+			DPad = new GamePadDPad(pressed);
+			ThumbSticks = new GamePadThumbSticks(Stick(pressed, Input.Buttons.LeftThumbstickLeft, Input.Buttons.LeftThumbstickRight, Input.Buttons.LeftThumbstickDown, Input.Buttons.LeftThumbstickUp),
+				Stick(pressed, Input.Buttons.RightThumbstickLeft, Input.Buttons.RightThumbstickRight, Input.Buttons.RightThumbstickDown, Input.Buttons.RightThumbstickUp));
+			Triggers = new GamePadTriggers((pressed & Input.Buttons.LeftTrigger) != 0 ? 1f : 0f, (pressed & Input.Buttons.RightTrigger) != 0 ? 1f : 0f);
+		}
+
+		public bool IsConnected { get; private set; }
+		public GamePadButtons Buttons { get; private set; }
+		public GamePadDPad DPad { get; private set; }
+		public GamePadThumbSticks ThumbSticks { get; private set; }
+		public GamePadTriggers Triggers { get; private set; }
+
+		public bool IsButtonDown(Buttons button) { return (pressed & button) == button; }
+		public bool IsButtonUp(Buttons button) { return (pressed & button) != button; }
+
+		static Vector2 Stick(Buttons pressed, Buttons left, Buttons right, Buttons down, Buttons up)
+		{
+			return new Vector2(((pressed & right) != 0 ? 1f : 0f) - ((pressed & left) != 0 ? 1f : 0f), ((pressed & up) != 0 ? 1f : 0f) - ((pressed & down) != 0 ? 1f : 0f));
+		}
+	}
+
+	public static class GamePad
+	{
+		static Vector2[] vibration = new Vector2[4];
+
+		public static GamePadState GetState(PlayerIndex playerIndex)
+		{
+			return new GamePadState(playerIndex == PlayerIndex.One ? InputFeed.Pressed : 0);
+		}
+
+		public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor)
+		{
+			vibration[(int)playerIndex] = new Vector2(leftMotor, rightMotor);
+			return true;
+		}
+
+		// Stand-in hook: the last SetVibration values (X left motor, Y right motor).
+		public static Vector2 GetVibration(PlayerIndex playerIndex)
+		{
+			return vibration[(int)playerIndex];
+		}
+	}
+
+	public struct KeyboardState
+	{
+		Keys[] keys;
+
+		public KeyboardState(params Keys[] keys)
+		{
+			this.keys = (Keys[])keys.Clone();
+		}
+
+		public bool IsKeyDown(Keys key) { return keys != null && Array.IndexOf(keys, key) >= 0; }
+		public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
+		public Keys[] GetPressedKeys() { return keys == null ? new Keys[0] : (Keys[])keys.Clone(); }
+	}
+
+	public static class Keyboard
+	{
+		public static KeyboardState GetState()
+		{
+			return new KeyboardState(InputFeed.KeysDown);
+		}
+	}
+
+	// The feed behind pad one and the keyboard; Game.Run attaches standard input and Game.Tick steps it a frame.
+	internal static class InputFeed
+	{
+		const int HoldFrames = 6;
+		const int IdleFrames = 6;
+
+		sealed class LineSource
+		{
+			TextReader reader;
+			ConcurrentQueue<string> queue;
+			volatile bool ended;
+
+			// From a terminal a background thread reads the lines, so the game keeps stepping meanwhile.
+			public LineSource(TextReader reader, bool background)
+			{
+				this.reader = reader;
+				if (background)
+				{
+					queue = new ConcurrentQueue<string>();
+					Thread thread = new Thread(ReadAll);
+					thread.IsBackground = true;
+					thread.Start();
+				}
+			}
+
+			void ReadAll()
+			{
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					queue.Enqueue(line);
+				}
+				ended = true;
+			}
+
+			public bool Ended { get { return ended && (queue == null || queue.IsEmpty); } }
+
+			public string Next()
+			{
+				string line = null;
+				if (queue != null)
+				{
+					queue.TryDequeue(out line);
+				}
+				else if (!ended)
+				{
+					line = reader.ReadLine();
+					ended = line == null;
+				}
+				return line;
+			}
+		}
+
+		static LineSource source;
+		static int remaining;
+		internal static Buttons Pressed;
+		internal static Keys[] KeysDown = new Keys[0];
+
+		internal static void Attach(TextReader reader, bool terminal)
+		{
+			source = new LineSource(reader, terminal);
+			remaining = 0;
+			Press(0, new Keys[0]);
+		}
+
+		internal static bool Finished { get { return source != null && source.Ended && remaining == 0; } }
+
+		internal static void Step()
+		{
+			string line;
+			while (remaining == 0 && source != null && (line = source.Next()) != null)
+			{
+				Start(line);
+			}
+			if (remaining > 0)
+			{
+				if (remaining == IdleFrames)
+				{
+					Press(0, new Keys[0]);
+				}
+				remaining--;
+			}
+		}
+
+		static void Press(Buttons buttons, Keys[] keys)
+		{
+			Pressed = buttons;
+			KeysDown = keys;
+		}
+
+		static void Start(string line)
+		{
+			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+			{
+				return;
+			}
+			if (words[0] == "wait")
+			{
+				float seconds;
+				if (words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0f)
+				{
+					remaining = (int)Math.Round(seconds * 60f);
+				}
+				else
+				{
+					Unknown(line);
+				}
+				return;
+			}
+			Buttons buttons = 0;
+			List<Keys> keys = new List<Keys>();
+			for (int i = 0; i < words.Length; i++)
+			{
+				Buttons button;
+				Keys key;
+				if (words[i] == "key" && i + 1 < words.Length && TryName(words[i + 1], out key))
+				{
+					keys.Add(key);
+					i++;
+				}
+				else if (TryName(words[i], out button))
+				{
+					buttons |= button;
+				}
+				else
+				{
+					Unknown(line);
+					return;
+				}
+			}
+			Press(buttons, keys.ToArray());
+			remaining = HoldFrames + IdleFrames;
+		}
+
+		static bool TryName<T>(string name, out T value) where T : struct
+		{
+			return Enum.TryParse(name, true, out value) && !char.IsDigit(name[0]) && name[0] != '-' && Enum.IsDefined(typeof(T), value);
+		}
+
+		static void Unknown(string line)
+		{
+			Console.Error.WriteLine("input: unknown line \"" + line + "\" (expected a Buttons name, key NAME or wait SECONDS)");
+		}
+	}
+}

@@ -1,0 +1,25 @@
+// Stands in for XNA 3.1: namespaces the project imports but uses no type of (Microsoft.Xna, and the Storage and
+// Media namespaces); one empty public type each, so the using directives compile.
+namespace Microsoft.Xna
+{
+	public static class Placeholder
+	{
+	}
+}
+
+namespace Microsoft.Xna.Framework.Storage
+{
+	public sealed class StorageDevice
+	{
+		StorageDevice()
+		{
+		}
+	}
+}
+
+namespace Microsoft.Xna.Framework.Media
+{
+	public static class MediaPlayer
+	{
+	}
+}
