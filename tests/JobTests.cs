@@ -1,0 +1,197 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BreakLimit.Gameplay.Classes;
+using BreakLimit.Globals;
+using BreakLimit.Interface.Screens;
+using BreakLimit.Interface.Templates;
+using Xunit;
+
+namespace BreakLimit.Tests
+{
+	// The program's jobs, each run from Game.Main on the lines a player types, as README shows.
+	[Collection("Game")]
+	public class JobTests : IDisposable
+	{
+		static readonly string[] Boot = { "Start", "wait 0.5", "Start", "wait 2" };
+		static readonly string[] FirstMenu = Boot.Concat(new[] { "Start", "wait 1", "A", "wait 1" }).ToArray();
+
+		readonly string home = Directory.CreateTempSubdirectory("breaklimit").FullName;
+		readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
+		StringReader input;
+		StringWriter output;
+
+		public JobTests()
+		{
+			Environment.SetEnvironmentVariable("HOME", home);
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("HOME", oldHome);
+			Directory.Delete(home, true);
+		}
+
+		string SaveFile(string name)
+		{
+			return Path.Combine(home, "SavedGames", "Break Limit", name);
+		}
+
+		// Starts the program as a player does, with the statics a former run leaves behind reset.
+		string Play(params string[][] parts)
+		{
+			GameObjects.CurrentGame = null;
+			GameObjects.GameOptions = null;
+			BreakLimit.Game.Scores = null;
+			BreakLimit.Game.LocalScores = null;
+			Controls.Initialized = false;
+			Controls.ControlOwner = 0;
+			TransitionScreen.IsTransitioned = false;
+
+			TextReader oldIn = Console.In;
+			TextWriter oldOut = Console.Out;
+			output = new StringWriter();
+			input = new StringReader(string.Join("\n", parts.SelectMany(p => p)));
+			Console.SetIn(input);
+			Console.SetOut(output);
+			try
+			{
+				BreakLimit.Game.Main();
+			}
+			finally
+			{
+				Console.SetIn(oldIn);
+				Console.SetOut(oldOut);
+			}
+			return output.ToString();
+		}
+
+		static string LastFrame(string output)
+		{
+			return output.Split('\n').Last(l => l.StartsWith("frame "));
+		}
+
+		static GameScreen[] Screens
+		{
+			get { return BreakLimit.Game.ScreenManager.GetScreens(); }
+		}
+
+		[Fact]
+		public void Boot_ShowsBothLogosThenPressStartWithTheMainTheme()
+		{
+			string output = Play(Boot);
+
+			int first = output.IndexOf("textures/DRARIROLogo");
+			int second = output.IndexOf("textures/HDLogoFull");
+			int start = output.IndexOf("Press Start");
+			Assert.True(first >= 0 && first < second && second < start, output);
+			Assert.Contains("sound: main_theme", output);
+			Assert.Equal("Camera2", BreakLimit.Game.SceneCamera.Name);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+			Assert.Equal(GameState.State.StartScreen, GameState.CurrentState);
+		}
+
+		[Fact]
+		public void FirstRun_OffersDefaultsAndSaves_NextRunLoads()
+		{
+			string first = Play(FirstMenu);
+
+			Assert.Contains("Before you begin", first);
+			Assert.Contains("Use Defaults | Setup Options", first);
+			foreach (string file in new[] { "options.xml", "games.xml", "highscores.xml", "localhighscores.xml" })
+				Assert.True(File.Exists(SaveFile(file)), file);
+			Assert.Equal(GameState.State.MainMenu, GameState.CurrentState);
+
+			string next = Play(Boot, new[] { "Start", "wait 1" });
+
+			Assert.DoesNotContain("Before you begin", next);
+			Assert.NotNull(GameObjects.CurrentGame);
+			Assert.NotNull(BreakLimit.Game.LocalScores);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+		}
+
+		[Fact]
+		public void MainMenu_IsTheTrialOne_PurchaseIsRefused_LeaveSavesAndEnds()
+		{
+			Play(FirstMenu);
+			DateTime saved = File.GetLastWriteTimeUtc(SaveFile("options.xml"));
+
+			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "wait 0.3", "B", "wait 1" },
+				new[] { "DPadDown", "DPadDown", "A", "wait 1", "A", "wait 1", "B", "wait 1", "DPadDown", "A", "wait 30" });
+
+			Assert.Contains("textures/menu/menuArrow | Blast Off! | Scoreboard | Options | Purchase | Credits | Exit", output);
+			Assert.Contains("Blast Off! | textures/menu/menuArrow | Scoreboard", output);
+			Assert.Contains("Leaving Already? | textures/menu/menuArrow | Stay | Leave | Purchase", output);
+			Assert.Contains("This account can't make purchases. | textures/menu/menuArrow | Whoops!", output);
+			Assert.True(File.GetLastWriteTimeUtc(SaveFile("options.xml")) > saved);
+			Assert.Contains("wait 30", input.ReadToEnd());
+		}
+
+		[Fact]
+		public void ScreenLeaving_GivesInputBackToTheScreenBelow()
+		{
+			string output = Play(FirstMenu, new[] { "B", "wait 1", "A", "wait 1", "DPadDown", "wait 0.5" });
+
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+			Assert.StartsWith("Blast Off! | textures/menu/menuArrow | Scoreboard", LastFrame(output).Split(": ", 2)[1]);
+		}
+
+		[Fact]
+		public void Options_ChangedValuesAreSavedOnExit_AndLoadedNextRun()
+		{
+			Play(FirstMenu, new[] { "DPadDown", "DPadDown", "A", "wait 1" },
+				new[] { "DPadDown", "A", "DPadLeft", "DPadLeft", "A" },
+				new[] { "DPadDown", "DPadDown", "A", "DPadRight", "A" },
+				new[] { "DPadDown", "A", "DPadLeft", "A", "DPadDown", "A", "wait 1" });
+
+			string saved = File.ReadAllText(SaveFile("options.xml"));
+			Assert.Contains("<MusicVolume>3</MusicVolume>", saved);
+			Assert.Contains("<Vibration>false</Vibration>", saved);
+			Assert.Contains("<HidePoints>true</HidePoints>", saved);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+
+			Play(Boot, new[] { "Start", "wait 1" });
+
+			Assert.Equal(3, GameObjects.GameOptions.MusicVolume);
+			Assert.False(GameObjects.GameOptions.Vibration);
+			Assert.True(GameObjects.GameOptions.HidePoints);
+		}
+
+		[Fact]
+		public void Credits_ScrollFasterAndSlower_BGoesBack()
+		{
+			FieldInfo rate = typeof(CreditsScreen).GetField("scrollRate", BindingFlags.Instance | BindingFlags.NonPublic);
+			Play(FirstMenu, new[] { "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "wait 1", "DPadDown", "DPadDown", "wait 1" });
+			CreditsScreen credits = Screens.OfType<CreditsScreen>().Single();
+			float faster = (float)rate.GetValue(credits);
+
+			Play(Boot, new[] { "Start", "wait 1", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "wait 1", "DPadUp", "wait 1" });
+			float slower = (float)rate.GetValue(Screens.OfType<CreditsScreen>().Single());
+			Play(Boot, new[] { "Start", "wait 1", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "wait 1", "B", "wait 1" });
+
+			Assert.True(faster > 0.5f);
+			Assert.True(slower < 0.5f);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+		}
+
+		[Fact]
+		public void BlastOff_TrialSystemsAskForPurchase_AlphaCentauriLoadsItsLevel()
+		{
+			bool tutorial = GameObjects.DoTutorial;
+			string[] toDifficulty = { "A", "wait 1", "DPadDown", "A", "wait 1", "A", "wait 1", "DPadUp", "A", "wait 1", "X", "wait 0.5" };
+
+			Assert.Throws<NullReferenceException>(() => Play(FirstMenu, toDifficulty, new[] { "A", "wait 5" }));
+
+			string shown = output.ToString();
+			Assert.Contains("Alas, there is no such thing as a free lunch!", shown);
+			Assert.Contains("Hide Tutorial | textures/menu/menuArrow | Easy Sauce!", shown);
+			Assert.Contains(Tables.tips.First(tip => shown.Contains(tip)) + " | Loading Alpha Centauri", shown);
+			Assert.Equal(tutorial, !GameObjects.DoTutorial);
+			Assert.Equal(0, GameObjects.CurrentGame.System);
+			Assert.Equal(DifficultyState.Difficulty.Novice, GameObjects.CurrentGame.Difficulty.DifficultySetting);
+			Assert.Equal("Camera2", BreakLimit.Game.SceneCamera.Name);
+			Assert.True(TransitionScreen.IsTransitioned);
+		}
+	}
+}
