@@ -12,59 +12,11 @@ namespace BreakLimit.Tests
 {
 	// The program's jobs, each run from Game.Main on the lines a player types, as README shows.
 	[Collection("Game")]
-	public class JobTests : IDisposable
+	public class JobTests : GameFixture
 	{
-		static readonly string[] Boot = { "Start", "wait 0.5", "Start", "wait 2" };
-		static readonly string[] FirstMenu = Boot.Concat(new[] { "Start", "wait 1", "A", "wait 1" }).ToArray();
-
-		readonly string home = Directory.CreateTempSubdirectory("breaklimit").FullName;
-		readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
-		StringReader input;
-		StringWriter output;
-
-		public JobTests()
-		{
-			Environment.SetEnvironmentVariable("HOME", home);
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("HOME", oldHome);
-			Directory.Delete(home, true);
-		}
-
 		string SaveFile(string name)
 		{
 			return Path.Combine(home, "SavedGames", "Break Limit", name);
-		}
-
-		// Starts the program as a player does, with the statics a former run leaves behind reset.
-		string Play(params string[][] parts)
-		{
-			GameObjects.CurrentGame = null;
-			GameObjects.GameOptions = null;
-			BreakLimit.Game.Scores = null;
-			BreakLimit.Game.LocalScores = null;
-			Controls.Initialized = false;
-			Controls.ControlOwner = 0;
-			TransitionScreen.IsTransitioned = false;
-
-			TextReader oldIn = Console.In;
-			TextWriter oldOut = Console.Out;
-			output = new StringWriter();
-			input = new StringReader(string.Join("\n", parts.SelectMany(p => p)));
-			Console.SetIn(input);
-			Console.SetOut(output);
-			try
-			{
-				BreakLimit.Game.Main();
-			}
-			finally
-			{
-				Console.SetIn(oldIn);
-				Console.SetOut(oldOut);
-			}
-			return output.ToString();
 		}
 
 		static string LastFrame(string output)

@@ -16,46 +16,8 @@ using Xunit;
 
 namespace BreakLimit.Tests
 {
-	// Points HOME at a fresh folder for the save device and puts back the statics these tests change.
-	public abstract class RulesFixture : IDisposable
-	{
-		readonly string home = Directory.CreateTempSubdirectory("breaklimit").FullName;
-		readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
-		readonly TextReader oldIn = Console.In;
-
-		protected RulesFixture()
-		{
-			Environment.SetEnvironmentVariable("HOME", home);
-		}
-
-		// Runs the program as it starts (Game.Main), fed the pad lines of the script, until the script ends.
-		protected static void Play(string script)
-		{
-			Console.SetIn(new StringReader(script));
-			BreakLimit.Game.Main();
-		}
-
-		// Logos pushed with Start, "Press Start", then "Use Defaults" in the first-run pop-up: the main menu.
-		protected const string ToMainMenu = "wait 1\nStart\nwait 1\nStart\nwait 2\nStart\nwait 2\nA\nwait 1\n";
-
-		public void Dispose()
-		{
-			Console.SetIn(oldIn);
-			GameObjects.CurrentGame = null;
-			GameObjects.GameOptions = null;
-			TransitionScreen.IsTransitioned = false;
-			BGResponses.LifeMult = BGResponses.DamageMult = BGResponses.ShipMult = 0;
-			Controls.ControlOwner = 0;
-			Controls.Initialized = false;
-			BreakLimit.Game.Player = null;
-			Fonts.HeaderFont = null;
-			Environment.SetEnvironmentVariable("HOME", oldHome);
-			Directory.Delete(home, true);
-		}
-	}
-
 	[Collection("Game")]
-	public class WeaponRulesTests : RulesFixture
+	public class WeaponRulesTests : GameFixture
 	{
 		readonly List<ProjectileArray> bullets;
 
@@ -109,15 +71,15 @@ namespace BreakLimit.Tests
 	}
 
 	[Collection("Game")]
-	public class PlayedGameRulesTests : RulesFixture
+	public class PlayedGameRulesTests : GameFixture
 	{
 		// The main menu takes Start as select; the star-system pop-up leaves Back, Start, LB and RB to the combo.
-		const string OnLevelSelect = "A\nwait 1\nBack\nStart\nLeftShoulder\nRightShoulder\n";
+		static readonly string[] OnLevelSelect = { "A", "wait 1", "Back", "Start", "LeftShoulder", "RightShoulder" };
 
 		[Fact]
 		public void DifficultyChosenOnItsScreen_SetsTheMultipliersThatDamageAndLifeRead()
 		{
-			Play(ToMainMenu + "A\nwait 1\nA\nwait 1\nDPadDown\nA\n");
+			Play(FirstMenu, new[] { "A", "wait 1", "A", "wait 1", "DPadDown", "A" });
 
 			Assert.Equal(DifficultyState.Difficulty.Adept, GameObjects.CurrentGame.Difficulty.DifficultySetting);
 			Assert.Equal(new[] { 0.667f, 0.75f, 1f }, new[] { BGResponses.LifeMult, BGResponses.DamageMult, BGResponses.ShipMult });
@@ -139,7 +101,7 @@ namespace BreakLimit.Tests
 			// As the loading screen leaves it once a level has loaded; nothing on the way to the menu clears it.
 			TransitionScreen.IsTransitioned = true;
 
-			Play(ToMainMenu + OnLevelSelect);
+			Play(FirstMenu, OnLevelSelect);
 
 			Assert.IsType<LogoScreen>(Assert.Single(BreakLimit.Game.ScreenManager.screens));
 			Assert.Equal(GameState.State.Logo, GameState.CurrentState);
@@ -149,7 +111,7 @@ namespace BreakLimit.Tests
 		[Fact]
 		public void SoftResetCombo_BeforeAnyLevelHasLoaded_DoesNothing()
 		{
-			Play(ToMainMenu + OnLevelSelect);
+			Play(FirstMenu, OnLevelSelect);
 
 			Assert.Contains(BreakLimit.Game.ScreenManager.screens, s => s is LevelSelectScreen);
 			Assert.DoesNotContain(BreakLimit.Game.ScreenManager.screens, s => s is LogoScreen);
@@ -158,7 +120,7 @@ namespace BreakLimit.Tests
 	}
 
 	[Collection("Game")]
-	public class ScoringRulesTests : RulesFixture
+	public class ScoringRulesTests : GameFixture
 	{
 		[Fact]
 		public void FormatScore_CountsUpADigitStepEachRead_AndTheScoreIsCapped()
@@ -208,7 +170,7 @@ namespace BreakLimit.Tests
 	}
 
 	[Collection("Game")]
-	public class ScoreListRulesTests : RulesFixture
+	public class ScoreListRulesTests : GameFixture
 	{
 		readonly ScoreList list = new ScoreList(new Vector2(50, 50), 10);
 		readonly SpriteBatch batch;

@@ -10,24 +10,15 @@ using Xunit;
 namespace BreakLimit.Tests
 {
 	[Collection("Game")]
-	public class SaveTests : IDisposable
+	public class SaveTests : GameFixture
 	{
-		readonly string home = Directory.CreateTempSubdirectory("breaklimit").FullName;
-		readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
 		readonly FileManager storage;
 
 		// The game makes its save device and file manager as it starts; the device then lives in ~/SavedGames.
 		public SaveTests()
 		{
-			Environment.SetEnvironmentVariable("HOME", home);
 			new BreakLimit.Game().GraphicsDeviceManager.ApplyChanges();
 			storage = BreakLimit.Game.ScreenManager.Storage;
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("HOME", oldHome);
-			Directory.Delete(home, true);
 		}
 
 		void SelectDevice()
