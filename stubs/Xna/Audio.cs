@@ -1,7 +1,6 @@
 // Stands in for XNA 3.1 (Microsoft.Xna.Framework.Audio). Nothing is heard; an AudioCategory keeps the volume it
-// is set to (shared per category name, so copies of the struct agree), and a Cue knows whether it is playing.
+// is set to, and a Cue knows whether it is playing.
 using System;
-using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Audio
 {
@@ -13,35 +12,11 @@ namespace Microsoft.Xna.Framework.Audio
 
 	public struct AudioCategory
 	{
-		static Dictionary<string, float> volumes = new Dictionary<string, float>();
-		string name;
-
-		public AudioCategory(string name)
-		{
-			this.name = name;
-		}
-
-		public string Name { get { return name; } }
-
-		// Stand-in hook: the volume last set (1 until then).
-		public float Volume
-		{
-			get
-			{
-				float volume;
-				lock (volumes)
-				{
-					return volumes.TryGetValue(name, out volume) ? volume : 1f;
-				}
-			}
-		}
+		float volume;
 
 		public void SetVolume(float volume)
 		{
-			lock (volumes)
-			{
-				volumes[name] = volume;
-			}
+			this.volume = volume;
 		}
 	}
 
@@ -53,11 +28,7 @@ namespace Microsoft.Xna.Framework.Audio
 
 		public AudioCategory GetCategory(string name)
 		{
-			return new AudioCategory(name);
-		}
-
-		public void Update()
-		{
+			return new AudioCategory();
 		}
 
 		public void Dispose()
@@ -69,10 +40,8 @@ namespace Microsoft.Xna.Framework.Audio
 	{
 		public Cue(string name)
 		{
-			Name = name;
 		}
 
-		public string Name { get; private set; }
 		public bool IsPlaying { get; private set; }
 
 		public void Play()

@@ -24,17 +24,10 @@ namespace Microsoft.Xna.Framework.Content
 		Dictionary<string, object> loadedAssets = new Dictionary<string, object>();
 
 		public ContentManager(IServiceProvider serviceProvider)
-			: this(serviceProvider, "")
 		{
+			RootDirectory = "";
 		}
 
-		public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
-		{
-			ServiceProvider = serviceProvider;
-			RootDirectory = rootDirectory;
-		}
-
-		public IServiceProvider ServiceProvider { get; private set; }
 		public string RootDirectory { get; set; }
 
 		public virtual T Load<T>(string assetName)

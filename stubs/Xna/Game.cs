@@ -29,14 +29,10 @@ namespace Microsoft.Xna.Framework
 
 		public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
 		{
-			TotalRealTime = totalRealTime;
-			ElapsedRealTime = elapsedRealTime;
 			TotalGameTime = totalGameTime;
 			ElapsedGameTime = elapsedGameTime;
 		}
 
-		public TimeSpan TotalRealTime { get; private set; }
-		public TimeSpan ElapsedRealTime { get; private set; }
 		public TimeSpan TotalGameTime { get; private set; }
 		public TimeSpan ElapsedGameTime { get; private set; }
 	}
@@ -46,7 +42,6 @@ namespace Microsoft.Xna.Framework
 		Dictionary<Type, object> services = new Dictionary<Type, object>();
 
 		public void AddService(Type type, object provider) { services.Add(type, provider); }
-		public void RemoveService(Type type) { services.Remove(type); }
 
 		public object GetService(Type serviceType)
 		{
@@ -225,7 +220,6 @@ namespace Microsoft.Xna.Framework
 		public ContentManager Content { get; set; }
 		public bool IsFixedTimeStep { get; set; }
 		public bool IsActive { get { return true; } }
-		public TimeSpan TargetElapsedTime { get { return StepTime; } }
 
 		public GraphicsDevice GraphicsDevice
 		{
@@ -257,18 +251,9 @@ namespace Microsoft.Xna.Framework
 				component.Initialize();
 			}
 			initialized = true;
-			LoadContent();
-		}
-
-		protected virtual void LoadContent()
-		{
 		}
 
 		protected virtual void BeginRun()
-		{
-		}
-
-		protected virtual void EndRun()
 		{
 		}
 
@@ -370,7 +355,6 @@ namespace Microsoft.Xna.Framework
 					}
 				}
 			}
-			EndRun();
 		}
 
 		// A terminal is standard input that is not redirected and that Console.SetIn has not replaced (the

@@ -1,8 +1,6 @@
 // Stands in for XNA 3.1 (Microsoft.Xna.Framework.GamerServices). The console's services are plain: the game is
 // unpaid (Guide.IsTrialMode answers true; only test code may flip the private static field "fullVersion" by
 // reflection), the guide is never visible, marketplace and messages show nothing, and nobody is signed in.
-// Test hook: new SignedInGamer("tag") is signed in to Live with every privilege (GamerPrivileges setters adjust
-// them); SignedInGamer.SignedInGamers.Add(gamer) signs it in, .Remove(gamer) signs it out.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -29,18 +27,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 	public enum GamerPrivilegeSetting
 	{
 		Blocked = 0,
-		FriendsOnly = 1,
-		Everyone = 2,
 	}
 
 	public class GamerPrivileges
 	{
 		internal GamerPrivileges()
 		{
-			AllowOnlineSessions = true;
-			AllowPurchaseContent = true;
-			AllowCommunication = GamerPrivilegeSetting.Everyone;
-			AllowProfileViewing = GamerPrivilegeSetting.Everyone;
 		}
 
 		public bool AllowOnlineSessions { get; set; }
@@ -60,7 +52,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
 		public static SignedInGamerCollection SignedInGamers { get { return signedInGamers; } }
 		public string Gamertag { get; private set; }
-		public override string ToString() { return Gamertag; }
 	}
 
 	public sealed class FriendGamer : Gamer
@@ -81,12 +72,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
 	public sealed class SignedInGamer : Gamer
 	{
-		public SignedInGamer(string gamertag, PlayerIndex playerIndex = PlayerIndex.One)
+		SignedInGamer(string gamertag)
 			: base(gamertag)
 		{
-			PlayerIndex = playerIndex;
-			IsSignedInToLive = true;
-			Privileges = new GamerPrivileges();
 		}
 
 		public PlayerIndex PlayerIndex { get; private set; }
@@ -120,9 +108,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 				return null;
 			}
 		}
-
-		public void Add(SignedInGamer gamer) { Items.Add(gamer); }
-		public bool Remove(SignedInGamer gamer) { return Items.Remove(gamer); }
 	}
 
 	public class GamerServicesComponent : GameComponent

@@ -6,21 +6,21 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-	public enum SurfaceFormat { Unknown = -1, Color = 1 }
+	public enum SurfaceFormat { Color = 1 }
 	[Flags]
 	public enum TextureUsage { None = 0 }
 	[Flags]
 	public enum QueryUsages { None = 0 }
-	public enum ResourceType { Texture2D = 3, RenderTarget = 8 }
-	public enum DeviceType { Hardware = 1, Reference = 2, NullReference = 4 }
+	public enum ResourceType { RenderTarget = 8 }
+	public enum DeviceType { Hardware = 1 }
 	public enum MultiSampleType { None = 0 }
-	public enum RenderTargetUsage { DiscardContents, PreserveContents, PlatformContents }
+	public enum RenderTargetUsage { DiscardContents }
 	public enum ShaderProfile { PS_1_1, PS_2_0, VS_1_1 }
-	public enum SpriteBlendMode { None, AlphaBlend, Additive }
-	public enum SpriteSortMode { Deferred, Immediate, Texture, BackToFront, FrontToBack }
-	public enum SaveStateMode { None, SaveState }
+	public enum SpriteBlendMode { None, AlphaBlend }
+	public enum SpriteSortMode { Deferred, Immediate }
+	public enum SaveStateMode { None }
 	[Flags]
-	public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 256 }
+	public enum SpriteEffects { None = 0 }
 
 	[Serializable]
 	public struct Color
@@ -70,8 +70,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		{
 			return (byte)Math.Round(MathHelper.Clamp(value, 0f, 1f) * 255f);
 		}
-
-		public override string ToString() { return "{R:" + R + " G:" + G + " B:" + B + " A:" + A + "}"; }
 	}
 
 	public struct Viewport
@@ -159,10 +157,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		public Viewport Viewport { get; set; }
 		public Rectangle ScissorRectangle { get; set; }
 
-		public void Clear(Color color)
-		{
-		}
-
 		public void ResolveBackBuffer(ResolveTexture2D resolveTarget)
 		{
 		}
@@ -175,12 +169,9 @@ namespace Microsoft.Xna.Framework.Graphics
 	public abstract class GraphicsResource : IDisposable
 	{
 		public string Name { get; set; }
-		public GraphicsDevice GraphicsDevice { get; internal set; }
-		public bool IsDisposed { get; private set; }
 
 		public void Dispose()
 		{
-			IsDisposed = true;
 		}
 	}
 
@@ -196,7 +187,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
 			: this(null, width, height)
 		{
-			GraphicsDevice = graphicsDevice;
 		}
 
 		public int Width { get; private set; }
@@ -221,7 +211,6 @@ namespace Microsoft.Xna.Framework.Graphics
 	{
 		public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)
 		{
-			GraphicsDevice = graphicsDevice;
 			Width = width;
 			Height = height;
 		}
@@ -267,18 +256,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
 	public class EffectParameter
 	{
-		object value;
-
-		internal EffectParameter(string name)
+		internal EffectParameter()
 		{
-			Name = name;
 		}
 
-		public string Name { get; private set; }
-		public void SetValue(float value) { this.value = value; }
-		public void SetValue(int value) { this.value = value; }
-		public float GetValueSingle() { return Convert.ToSingle(value); }
-		public int GetValueInt32() { return Convert.ToInt32(value); }
+		public void SetValue(float value) { }
+		public void SetValue(int value) { }
 	}
 
 	public sealed class EffectParameterCollection
@@ -297,7 +280,7 @@ namespace Microsoft.Xna.Framework.Graphics
 				EffectParameter parameter;
 				if (!parameters.TryGetValue(name, out parameter))
 				{
-					parameter = new EffectParameter(name);
+					parameter = new EffectParameter();
 					parameters.Add(name, parameter);
 				}
 				return parameter;
@@ -328,7 +311,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		{
 		}
 
-		public int Count { get { return passes.Length; } }
 		public EffectPass this[int index] { get { return passes[index]; } }
 	}
 
@@ -372,7 +354,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
 		public SpriteBatch(GraphicsDevice graphicsDevice)
 		{
-			GraphicsDevice = graphicsDevice;
 		}
 
 		public void Begin()

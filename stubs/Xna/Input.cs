@@ -65,51 +65,6 @@ namespace Microsoft.Xna.Framework.Input
 		OemTilde = 192, OemOpenBrackets = 219, OemPipe = 220, OemCloseBrackets = 221, OemQuotes = 222,
 	}
 
-	public enum ButtonState
-	{
-		Released = 0,
-		Pressed = 1,
-	}
-
-	public struct GamePadButtons
-	{
-		Buttons buttons;
-
-		internal GamePadButtons(Buttons buttons)
-		{
-			this.buttons = buttons;
-		}
-
-		ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
-		public ButtonState A { get { return Get(Buttons.A); } }
-		public ButtonState B { get { return Get(Buttons.B); } }
-		public ButtonState X { get { return Get(Buttons.X); } }
-		public ButtonState Y { get { return Get(Buttons.Y); } }
-		public ButtonState Back { get { return Get(Buttons.Back); } }
-		public ButtonState Start { get { return Get(Buttons.Start); } }
-		public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
-		public ButtonState LeftShoulder { get { return Get(Buttons.LeftShoulder); } }
-		public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
-		public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
-		public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
-	}
-
-	public struct GamePadDPad
-	{
-		Buttons buttons;
-
-		internal GamePadDPad(Buttons buttons)
-		{
-			this.buttons = buttons;
-		}
-
-		ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
-		public ButtonState Up { get { return Get(Buttons.DPadUp); } }
-		public ButtonState Down { get { return Get(Buttons.DPadDown); } }
-		public ButtonState Left { get { return Get(Buttons.DPadLeft); } }
-		public ButtonState Right { get { return Get(Buttons.DPadRight); } }
-	}
-
 	public struct GamePadThumbSticks
 	{
 		internal GamePadThumbSticks(Vector2 left, Vector2 right)
@@ -145,21 +100,16 @@ namespace Microsoft.Xna.Framework.Input
 		{
 			this.pressed = pressed;
 			IsConnected = true;
-			Buttons = new GamePadButtons(pressed);
-			DPad = new GamePadDPad(pressed);
 			ThumbSticks = new GamePadThumbSticks(Stick(pressed, Input.Buttons.LeftThumbstickLeft, Input.Buttons.LeftThumbstickRight, Input.Buttons.LeftThumbstickDown, Input.Buttons.LeftThumbstickUp),
 				Stick(pressed, Input.Buttons.RightThumbstickLeft, Input.Buttons.RightThumbstickRight, Input.Buttons.RightThumbstickDown, Input.Buttons.RightThumbstickUp));
 			Triggers = new GamePadTriggers((pressed & Input.Buttons.LeftTrigger) != 0 ? 1f : 0f, (pressed & Input.Buttons.RightTrigger) != 0 ? 1f : 0f);
 		}
 
 		public bool IsConnected { get; private set; }
-		public GamePadButtons Buttons { get; private set; }
-		public GamePadDPad DPad { get; private set; }
 		public GamePadThumbSticks ThumbSticks { get; private set; }
 		public GamePadTriggers Triggers { get; private set; }
 
 		public bool IsButtonDown(Buttons button) { return (pressed & button) == button; }
-		public bool IsButtonUp(Buttons button) { return (pressed & button) != button; }
 
 		static Vector2 Stick(Buttons pressed, Buttons left, Buttons right, Buttons down, Buttons up)
 		{
@@ -169,8 +119,6 @@ namespace Microsoft.Xna.Framework.Input
 
 	public static class GamePad
 	{
-		static Vector2[] vibration = new Vector2[4];
-
 		public static GamePadState GetState(PlayerIndex playerIndex)
 		{
 			return new GamePadState(playerIndex == PlayerIndex.One ? InputFeed.Pressed : 0);
@@ -178,14 +126,7 @@ namespace Microsoft.Xna.Framework.Input
 
 		public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor)
 		{
-			vibration[(int)playerIndex] = new Vector2(leftMotor, rightMotor);
 			return true;
-		}
-
-		// Stand-in hook: the last SetVibration values (X left motor, Y right motor).
-		public static Vector2 GetVibration(PlayerIndex playerIndex)
-		{
-			return vibration[(int)playerIndex];
 		}
 	}
 
@@ -198,8 +139,6 @@ namespace Microsoft.Xna.Framework.Input
 			this.keys = (Keys[])keys.Clone();
 		}
 
-		public bool IsKeyDown(Keys key) { return keys != null && Array.IndexOf(keys, key) >= 0; }
-		public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
 		public Keys[] GetPressedKeys() { return keys == null ? new Keys[0] : (Keys[])keys.Clone(); }
 	}
 

@@ -1,12 +1,5 @@
-// Stands in for XNA 3.1: namespaces the project imports but uses no type of (Microsoft.Xna, and the Storage and
-// Media namespaces); one empty public type each, so the using directives compile.
-namespace Microsoft.Xna
-{
-	public static class Placeholder
-	{
-	}
-}
-
+// Stands in for XNA 3.1: namespaces the project imports but uses no type of (the Storage and Media namespaces);
+// one empty public type each, so the using directives compile.
 namespace Microsoft.Xna.Framework.Storage
 {
 	public sealed class StorageDevice
