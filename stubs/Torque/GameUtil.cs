@@ -48,14 +48,13 @@ namespace GarageGames.Torque.GameUtil
 
 	public class SoundManager
 	{
-		List<string> groups = new List<string>();
 		List<Cue> cues = new List<Cue>();
 
 		public static SoundManager Instance { get; internal set; } = new SoundManager();
 
+		// No bank is read: a cue is known by its name alone.
 		public void RegisterSoundGroup(string name, string waveBankFile, string soundBankFile)
 		{
-			groups.Add(name);
 		}
 
 		public Cue PlaySound(string soundGroup, string cueName)
