@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BreakLimit.Gameplay.Components;
@@ -9,13 +10,35 @@ namespace BreakLimit.Tests
 {
 	// Points HOME at a fresh folder for the save device, starts the program from Game.Main on the lines a player
 	// types (README), and puts back the statics that a run or a test leaves behind (a level load's
-	// TransitionScreen.IsTransitioned stays for the test's later runs, as it does in one process).
+	// TransitionScreen.IsTransitioned stays for the test's later runs, as it does in one process). A line that
+	// names one of the test's steps ("# ...", which the game skips) runs that step as the program reads it.
 	public abstract class GameFixture : IDisposable
 	{
 		protected readonly string home = Directory.CreateTempSubdirectory("breaklimit").FullName;
 		readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
 		protected StringReader input;
 		protected StringWriter output;
+		protected readonly Dictionary<string, Action> steps = new Dictionary<string, Action>();
+
+		sealed class StepReader : StringReader
+		{
+			readonly Dictionary<string, Action> steps;
+
+			public StepReader(string text, Dictionary<string, Action> steps)
+				: base(text)
+			{
+				this.steps = steps;
+			}
+
+			public override string ReadLine()
+			{
+				string line = base.ReadLine();
+				Action step;
+				if (line != null && steps.TryGetValue(line, out step))
+					step();
+				return line;
+			}
+		}
 
 		// Logos skipped with Start, then "Press Start".
 		protected static readonly string[] Boot = { "Start", "wait 0.5", "Start", "wait 2" };
@@ -33,7 +56,7 @@ namespace BreakLimit.Tests
 			TextReader oldIn = Console.In;
 			TextWriter oldOut = Console.Out;
 			output = new StringWriter();
-			input = new StringReader(string.Join("\n", parts.SelectMany(p => p)));
+			input = new StepReader(string.Join("\n", parts.SelectMany(p => p)), steps);
 			Console.SetIn(input);
 			Console.SetOut(output);
 			try
@@ -57,6 +80,8 @@ namespace BreakLimit.Tests
 			BreakLimit.Game.Player = null;
 			Controls.Initialized = false;
 			Controls.ControlOwner = 0;
+			GameObjects.DoTutorial = false;
+			GameObjects.Paused = false;
 			BGResponses.LifeMult = BGResponses.DamageMult = BGResponses.ShipMult = 0;
 		}
 

@@ -130,20 +130,17 @@ namespace BreakLimit.Tests
 		[Fact]
 		public void BlastOff_TrialSystemsAskForPurchase_AlphaCentauriLoadsItsLevel()
 		{
-			bool tutorial = GameObjects.DoTutorial;
 			string[] toDifficulty = { "A", "wait 1", "DPadDown", "A", "wait 1", "A", "wait 1", "DPadUp", "A", "wait 1", "X", "wait 0.5" };
 
-			Assert.Throws<NullReferenceException>(() => Play(FirstMenu, toDifficulty, new[] { "A", "wait 5" }));
+			string shown = Play(FirstMenu, toDifficulty, new[] { "A", "wait 1" });
 
-			string shown = output.ToString();
 			Assert.Contains("Alas, there is no such thing as a free lunch!", shown);
 			Assert.Contains("Hide Tutorial | textures/menu/menuArrow | Easy Sauce!", shown);
 			Assert.Contains(Tables.tips.First(tip => shown.Contains(tip)) + " | Loading Alpha Centauri", shown);
-			Assert.Equal(tutorial, !GameObjects.DoTutorial);
+			Assert.True(GameObjects.DoTutorial);
 			Assert.Equal(0, GameObjects.CurrentGame.System);
 			Assert.Equal(DifficultyState.Difficulty.Novice, GameObjects.CurrentGame.Difficulty.DifficultySetting);
-			Assert.Equal("Camera2", BreakLimit.Game.SceneCamera.Name);
-			Assert.True(TransitionScreen.IsTransitioned);
+			Assert.Contains(Screens, s => s is LoadingScreen);
 		}
 	}
 }

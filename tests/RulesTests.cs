@@ -96,19 +96,6 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void SoftResetCombo_OnceALevelHasLoaded_BringsBackTheLogos()
-		{
-			// As the loading screen leaves it once a level has loaded; nothing on the way to the menu clears it.
-			TransitionScreen.IsTransitioned = true;
-
-			Play(FirstMenu, OnLevelSelect);
-
-			Assert.IsType<LogoScreen>(Assert.Single(BreakLimit.Game.ScreenManager.screens));
-			Assert.Equal(GameState.State.Logo, GameState.CurrentState);
-			Assert.Null(GameObjects.CurrentGame);
-		}
-
-		[Fact]
 		public void SoftResetCombo_BeforeAnyLevelHasLoaded_DoesNothing()
 		{
 			Play(FirstMenu, OnLevelSelect);

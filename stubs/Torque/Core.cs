@@ -169,8 +169,13 @@ namespace GarageGames.Torque.Core
 	{
 		List<TorqueObject> objects = new List<TorqueObject>();
 
+		// The scene graph of the scene loaded last, while it is registered.
+		internal T2DSceneGraph SceneGraph;
+
 		public static TorqueObjectDatabase Instance { get; internal set; } = new TorqueObjectDatabase();
 
+		// A scene object joins its own scene graph, or else the loaded scene's, before its components register. An
+		// object that a component marks for unregister leaves again once its registration ends.
 		public bool Register(TorqueObject obj)
 		{
 			if (obj.IsRegistered)
@@ -180,14 +185,26 @@ namespace GarageGames.Torque.Core
 			objects.Add(obj);
 			obj.IsRegistered = true;
 			obj.MarkForDelete = false;
+			obj.MarkForUnregister = false;
+			T2DSceneObject sceneObject = obj as T2DSceneObject;
+			T2DSceneGraph sceneGraph = sceneObject != null ? sceneObject.SceneGraph ?? SceneGraph : null;
+			if (sceneGraph != null)
+			{
+				sceneGraph.AddObject(sceneObject);
+			}
 			foreach (TorqueComponent component in obj.Components.List.ToArray())
 			{
 				component.Register(obj);
 			}
+			if (obj.MarkForUnregister)
+			{
+				Unregister(obj);
+			}
 			return true;
 		}
 
-		// The object leaves the database and the process list; its components' _OnUnregister run.
+		// The object leaves the database, its scene graph and the process list; its components' _OnUnregister run.
+		// A scene graph takes the objects in it along.
 		public void Unregister(TorqueObject obj)
 		{
 			if (!obj.IsRegistered)
@@ -196,6 +213,19 @@ namespace GarageGames.Torque.Core
 			}
 			objects.Remove(obj);
 			obj.IsRegistered = false;
+			if (obj == SceneGraph)
+			{
+				SceneGraph = null;
+			}
+			foreach (TorqueObject member in objects.FindAll(o => o is T2DSceneObject && ((T2DSceneObject)o).SceneGraph == obj))
+			{
+				Unregister(member);
+			}
+			T2DSceneObject sceneObject = obj as T2DSceneObject;
+			if (sceneObject != null && sceneObject.SceneGraph != null)
+			{
+				sceneObject.SceneGraph.RemoveObject(sceneObject);
+			}
 			ProcessList.Instance.RemoveObject(obj);
 			foreach (TorqueComponent component in obj.Components.List.ToArray())
 			{
@@ -222,7 +252,8 @@ namespace GarageGames.Torque.Core
 	}
 
 	// The .txscene files are the engine's own scenes and are not read: loading one makes what every scene holds,
-	// a scene graph and its camera named "Camera", and registers them; unloading unregisters them.
+	// a scene graph and its camera named "Camera", and registers them; unloading unregisters them, and with the
+	// scene graph every object in it.
 	public class SceneLoader
 	{
 		Dictionary<string, List<TorqueObject>> loaded = new Dictionary<string, List<TorqueObject>>();
@@ -243,6 +274,7 @@ namespace GarageGames.Torque.Core
 			objects.Add(camera);
 			TorqueObjectDatabase.Instance.Register(sceneGraph);
 			TorqueObjectDatabase.Instance.Register(camera);
+			TorqueObjectDatabase.Instance.SceneGraph = sceneGraph;
 		}
 
 		public void Unload(string sceneFile)

@@ -184,21 +184,27 @@ namespace GarageGames.Torque.T2D
 		}
 	}
 
+	// Keys (time, value) in time order; the first key, at time 0, stays, and an index the field does not hold is
+	// ignored.
 	public class ParticleGraphField
 	{
-		List<Vector2> keys = new List<Vector2>();
+		List<Vector2> keys = new List<Vector2> { Vector2.Zero };
 
 		public float PrimaryKey { get; set; }
 
 		public int AddKey(float time, float value)
 		{
-			keys.Add(new Vector2(time, value));
-			return keys.Count - 1;
+			int index = keys.FindLastIndex(key => key.X <= time) + 1;
+			keys.Insert(index, new Vector2(time, value));
+			return index;
 		}
 
 		public void RemoveKey(int index)
 		{
-			keys.RemoveAt(index);
+			if (index > 0 && index < keys.Count)
+			{
+				keys.RemoveAt(index);
+			}
 		}
 	}
 
