@@ -64,18 +64,44 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
+		public void FirstRun_SetupOptions_OpensTheOptionsAndSavesThemOnLeaving()
+		{
+			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "A", "wait 1", "B", "wait 1" });
+
+			Assert.Contains("Set Options", output);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+			Assert.Contains("<Version>2</Version>", File.ReadAllText(SaveFile("options.xml")));
+			Assert.True(File.Exists(SaveFile("games.xml")));
+		}
+
+		[Fact]
+		public void SavedOptionsOfAnOlderVersion_AskAgain()
+		{
+			Play(FirstMenu);
+			foreach (string file in new[] { "options.xml", "games.xml" })
+				File.WriteAllText(SaveFile(file), File.ReadAllText(SaveFile(file)).Replace("<Version>2</Version>", "<Version>1</Version>"));
+
+			string output = Play(Boot, new[] { "Start", "wait 1", "A", "wait 1" });
+
+			Assert.Contains("options definition is out of date", output);
+			Assert.Contains("<Version>2</Version>", File.ReadAllText(SaveFile("games.xml")));
+			Assert.IsType<MainMenuScreen>(Screens.Single());
+		}
+
+		[Fact]
 		public void MainMenu_IsTheTrialOne_PurchaseIsRefused_LeaveSavesAndEnds()
 		{
 			Play(FirstMenu);
 			DateTime saved = File.GetLastWriteTimeUtc(SaveFile("options.xml"));
 
-			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "wait 0.3", "B", "wait 1" },
-				new[] { "DPadDown", "DPadDown", "A", "wait 1", "A", "wait 1", "B", "wait 1", "DPadDown", "A", "wait 30" });
+			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "DPadDown", "DPadDown", "A", "wait 1", "A", "wait 1" },
+				new[] { "B", "wait 1", "DPadDown", "A", "wait 30" });
 
 			Assert.Contains("textures/menu/menuArrow | Blast Off! | Scoreboard | Options | Purchase | Credits | Exit", output);
-			Assert.Contains("Blast Off! | textures/menu/menuArrow | Scoreboard", output);
-			Assert.Contains("Leaving Already? | textures/menu/menuArrow | Stay | Leave | Purchase", output);
+			Assert.Contains("Options | textures/menu/menuArrow | Purchase", output);
 			Assert.Contains("This account can't make purchases. | textures/menu/menuArrow | Whoops!", output);
+			Assert.Contains("sound: menu_error", output);
+			Assert.Contains("Leaving Already? | textures/menu/menuArrow | Stay | Leave | Purchase", output);
 			Assert.True(File.GetLastWriteTimeUtc(SaveFile("options.xml")) > saved);
 			Assert.Contains("wait 30", input.ReadToEnd());
 		}
@@ -93,6 +119,7 @@ namespace BreakLimit.Tests
 		public void Options_ChangedValuesAreSavedOnExit_AndLoadedNextRun()
 		{
 			Play(FirstMenu, new[] { "DPadDown", "DPadDown", "A", "wait 1" },
+				new[] { "A", "DPadRight", "DPadRight", "X", "DPadRight", "A" },
 				new[] { "DPadDown", "A", "DPadLeft", "DPadLeft", "A" },
 				new[] { "DPadDown", "DPadDown", "A", "DPadRight", "A" },
 				new[] { "DPadDown", "A", "DPadLeft", "A", "DPadDown", "A", "wait 1" });
@@ -101,6 +128,8 @@ namespace BreakLimit.Tests
 			Assert.Contains("<MusicVolume>3</MusicVolume>", saved);
 			Assert.Contains("<Vibration>false</Vibration>", saved);
 			Assert.Contains("<HidePoints>true</HidePoints>", saved);
+			Assert.Contains("<X>97</X>", saved);
+			Assert.Contains("<Width>1090</Width>", saved);
 			Assert.IsType<MainMenuScreen>(Screens.Single());
 
 			Play(Boot, new[] { "Start", "wait 1" });
@@ -108,6 +137,7 @@ namespace BreakLimit.Tests
 			Assert.Equal(3, GameObjects.GameOptions.MusicVolume);
 			Assert.False(GameObjects.GameOptions.Vibration);
 			Assert.True(GameObjects.GameOptions.HidePoints);
+			Assert.Equal(1090, GameObjects.GameOptions.ViewShift.Width);
 		}
 
 		[Fact]

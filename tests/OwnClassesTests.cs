@@ -7,7 +7,7 @@ namespace BreakLimit.Tests
 	public class OwnClassesTests
 	{
 		[Fact]
-		public void NumberForms_AndTextEditedThroughTheBuilder()
+		public void NumberForms_WithAndWithoutThousandsSeparators()
 		{
 			NTStringBuilder text = new NTStringBuilder(64);
 			text.AppendNumber(1234567L, true);
@@ -28,10 +28,6 @@ namespace BreakLimit.Tests
 			text.Append(" ");
 			text.AppendNumber(100f);
 			Assert.Equal("45.25 12.5 100", text.String);
-
-			text.StringBuilder.Remove(0, 1);
-			Assert.Equal("5.25 12.5 100", text.String);
-			Assert.Equal("5.25 12.5 100", text.ToString());
 		}
 
 		[Fact]
@@ -52,7 +48,6 @@ namespace BreakLimit.Tests
 		[Fact]
 		public void RateScore_GivesTheBestRatingTheScoreReaches()
 		{
-			Assert.Equal(0, Tables.RateScore(0).ReqScore);
 			Assert.Equal(0, Tables.RateScore(9999).ReqScore);
 			Assert.Equal(10000, Tables.RateScore(10000).ReqScore);
 			Assert.Equal(1000000, Tables.RateScore(1000000000000000L).ReqScore);

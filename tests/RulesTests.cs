@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using BreakLimit.Gameplay.Classes;
 using BreakLimit.Gameplay.Components;
 using BreakLimit.Globals;
@@ -124,29 +122,6 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void GameState_SavedAndLoadedBack_KeepsProfileRanksAndOptions()
-		{
-			GameObjects.CurrentGame = new CompleteGameState { ProfileName = "Pilot", Played = TimeSpan.FromMinutes(3), Options = new OptionValues { MusicVolume = 4 } };
-			GameObjects.CurrentGame.Rank = RankState.New();
-			GameObjects.CurrentGame.Rank.GetRank("Pilot").ShownBL = true;
-			GameObjects.CurrentGame.Rank.UpdateRank("Pilot", 123456);
-
-			XmlSerializer serializer = new XmlSerializer(typeof(SavedCompleteGameState));
-			StringWriter saved = new StringWriter();
-			serializer.Serialize(saved, new SavedCompleteGameState(GameObjects.CurrentGame));
-			GameObjects.GameOptions = null;
-			CompleteGameState loaded = new CompleteGameState((SavedCompleteGameState)serializer.Deserialize(new StringReader(saved.ToString())));
-
-			Assert.Equal("Pilot", loaded.ProfileName);
-			Assert.Equal(TimeSpan.Zero, loaded.Played);
-			RankEntry rank = loaded.Rank.GetRank("Pilot");
-			Assert.Equal(123456, rank.TotalScore);
-			Assert.True(rank.ShownBL);
-			Assert.Same(loaded.Options, GameObjects.GameOptions);
-			Assert.Equal(4, GameObjects.GameOptions.MusicVolume);
-		}
-
-		[Fact]
 		public void TimeText_PadsMinutesSecondsAndMilliseconds_AndStopsAtAnHour()
 		{
 			CompleteGameState game = new CompleteGameState { Played = new TimeSpan(0, 0, 3, 7, 45) };
@@ -168,7 +143,7 @@ namespace BreakLimit.Tests
 			BreakLimit.Game game = new BreakLimit.Game();
 			game.GraphicsDeviceManager.ApplyChanges();
 			Fonts.HeaderFont = game.Content.Load<SpriteFont>("fonts/HeaderFont");
-			batch = new SpriteBatch(game.GraphicsDevice);
+			batch = new SpriteBatch(BreakLimit.Game.ScreenManager.GraphicsDevice);
 			for (int i = 0; i < 100; i++)
 				list.Add(i + 1, "p" + (i + 1), 1000 - i, "00:00:000");
 		}
@@ -178,7 +153,7 @@ namespace BreakLimit.Tests
 		{
 			list.Scores.ForEach(e => e.Position = Vector2.Zero);
 			batch.Begin();
-			list.Draw(batch, 1f, new GameTime());
+			list.Draw(batch, 1f, new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero));
 			batch.End();
 			List<int> drawn = Enumerable.Range(0, 100).Where(i => list.Scores[i].Position != Vector2.Zero).ToList();
 			return new[] { drawn.First(), drawn.Last(), drawn.Count };

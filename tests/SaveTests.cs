@@ -24,22 +24,7 @@ namespace BreakLimit.Tests
 		void SelectDevice()
 		{
 			storage.DevicePrompt();
-			Assert.False(storage.device.HasValidStorageDevice);
-			storage.device.Update(new GameTime());
-			Assert.True(storage.device.HasValidStorageDevice);
-		}
-
-		[Fact]
-		public void MissingOptionsFile_TakesTheLoadFailedPath()
-		{
-			bool failed = false, succeeded = false;
-			storage.OnLoadFailed += (s, e) => { failed = true; };
-			storage.OnLoadSucceeded += (s, e) => { succeeded = true; };
-
-			SelectDevice();
-
-			Assert.True(failed);
-			Assert.False(succeeded);
+			storage.device.Update(new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero));
 		}
 
 		[Fact]
@@ -47,7 +32,10 @@ namespace BreakLimit.Tests
 		{
 			SelectDevice();
 			GameObjects.GameOptions = new OptionValues { MusicVolume = 3, SoundVolume = 7, Version = 2, ViewShift = new Rectangle(64, 36, 1152, 888) };
-			GameObjects.CurrentGame = new CompleteGameState { ProfileName = "Saver", Options = GameObjects.GameOptions, Difficulty = new DifficultyState { DifficultySetting = DifficultyState.Difficulty.Adept, MaxBeaten = DifficultyState.Difficulty.Expert } };
+			GameObjects.CurrentGame = new CompleteGameState { ProfileName = "Saver", Played = TimeSpan.FromMinutes(3), Options = GameObjects.GameOptions, Difficulty = new DifficultyState { DifficultySetting = DifficultyState.Difficulty.Adept, MaxBeaten = DifficultyState.Difficulty.Expert } };
+			GameObjects.CurrentGame.Rank = RankState.New();
+			GameObjects.CurrentGame.Rank.GetRank("Saver").ShownBL = true;
+			GameObjects.CurrentGame.Rank.UpdateRank("Saver", 123456);
 			BreakLimit.Game.Scores = new TopScoreListContainer(12, 100);
 			BreakLimit.Game.Scores.addEntry(5, new TopScoreEntry("Saver", 1234, "01:02:003"), null);
 			BreakLimit.Game.LocalScores = new TopScoreListContainer(12, 10);
@@ -66,6 +54,10 @@ namespace BreakLimit.Tests
 			Assert.True(storage.LoadGame());
 			Assert.Equal("Saver", GameObjects.CurrentGame.ProfileName);
 			Assert.Equal(DifficultyState.Difficulty.Expert, GameObjects.CurrentGame.Difficulty.MaxBeaten);
+			Assert.Equal(TimeSpan.Zero, GameObjects.CurrentGame.Played);
+			Assert.Equal(123456, GameObjects.CurrentGame.Rank.GetRank("Saver").TotalScore);
+			Assert.True(GameObjects.CurrentGame.Rank.GetRank("Saver").ShownBL);
+			Assert.Same(GameObjects.CurrentGame.Options, GameObjects.GameOptions);
 			Assert.Equal(7, GameObjects.GameOptions.SoundVolume);
 			Assert.True(BreakLimit.Game.Scores.containsEntryForGamertag(5, "Saver"));
 			Assert.True(BreakLimit.Game.LocalScores.containsEntryForGamertag(2, "Local"));

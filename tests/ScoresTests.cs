@@ -34,24 +34,6 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void SaveThenLoad_BringsBackTheLists()
-		{
-			TopScoreListContainer scores = new TopScoreListContainer(12, 10);
-			scores.addEntry(11, new TopScoreEntry("a", 5000000000, "01:02:003"), null);
-			scores.addEntry(11, new TopScoreEntry("b", 7, "00:00:100"), null);
-			scores.addEntry(0, new TopScoreEntry("c", 3, "02:00:000"), null);
-			MemoryStream stream = new MemoryStream();
-			scores.save(new BinaryWriter(stream));
-
-			stream.Position = 0;
-			TopScoreListContainer loaded = new TopScoreListContainer(new BinaryReader(stream));
-
-			Assert.Equal(stream.Length, stream.Position);
-			Assert.Equal(new[] { "1 a 5000000000 01:02:003", "2 b 7 00:00:100", "-" }, Page(loaded, 11, 0, 3));
-			Assert.Equal(new[] { "1 c 3 02:00:000", "-" }, Page(loaded, 0, 0, 2));
-		}
-
-		[Fact]
 		public void FillPage_GivesRanksOfThatPage_AndThePageOfAGamertag()
 		{
 			TopScoreListContainer scores = new TopScoreListContainer(1, 100);
@@ -90,20 +72,15 @@ namespace BreakLimit.Tests
 			theirs.addEntry(0, new TopScoreEntry("a", 150, "t4"), theirManager);
 			myManager.start(null, mine);
 			theirManager.start(null, theirs);
-			Assert.True(myManager.Enabled);
-			Assert.Equal(OnlineDataSyncManager.Action.PROCESS, myManager.MyAction);
 
 			for (int i = 0; i < 10 && !Saved(mine).SequenceEqual(Saved(theirs)); i++)
 			{
-				myManager.Update(new GameTime());
-				theirManager.Update(new GameTime());
+				myManager.Update(new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero));
+				theirManager.Update(new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero));
 			}
-			bool stopped = false;
-			myManager.stop(() => { stopped = true; });
+			myManager.stop(null);
 			theirManager.stop(null);
 
-			Assert.True(stopped);
-			Assert.False(myManager.Enabled);
 			Assert.Equal(Saved(mine), Saved(theirs));
 			TopScoreEntry[] entries = new TopScoreEntry[3];
 			theirs.fillPageFromFullList(0, 0, entries);

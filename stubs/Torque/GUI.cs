@@ -1,5 +1,5 @@
-// Stands in for Torque X 2D (GarageGames.Torque.GUI): the canvas and its controls hold what is set on them;
-// nothing is drawn.
+// Stands in for Torque X 2D (GarageGames.Torque.GUI): the controls hold what is set on them; nothing is drawn, so
+// the canvas keeps no content.
 using GarageGames.Torque.T2D;
 
 namespace GarageGames.Torque.GUI
@@ -21,13 +21,10 @@ namespace GarageGames.Torque.GUI
 
 	public class GUICanvas
 	{
-		GUIControl content;
-
 		public static GUICanvas Instance { get; internal set; } = new GUICanvas();
 
 		public void SetContentControl(GUIControl control)
 		{
-			content = control;
 		}
 	}
 }

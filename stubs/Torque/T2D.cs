@@ -230,16 +230,13 @@ namespace GarageGames.Torque.T2D
 	{
 		public T2DParticleEffectData CurrentEffectData { get; } = new T2DParticleEffectData();
 		public OnEffectStopDelegate OnEffectStop { get; set; }
-		bool playing;
 
 		public void PlayEffect(bool resetParticles)
 		{
-			playing = true;
 		}
 
 		public void StopEffect(bool waitForParticles)
 		{
-			playing = false;
 		}
 	}
 }

@@ -1,5 +1,4 @@
-// Stands in for XNA 3.1 (Microsoft.Xna.Framework.Audio). Nothing is heard; an AudioCategory keeps the volume it
-// is set to, and a Cue knows whether it is playing.
+// Stands in for XNA 3.1 (Microsoft.Xna.Framework.Audio). Nothing is heard; a Cue knows whether it is playing.
 using System;
 
 namespace Microsoft.Xna.Framework.Audio
@@ -12,11 +11,8 @@ namespace Microsoft.Xna.Framework.Audio
 
 	public struct AudioCategory
 	{
-		float volume;
-
 		public void SetVolume(float volume)
 		{
-			this.volume = volume;
 		}
 	}
 

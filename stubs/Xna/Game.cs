@@ -23,10 +23,6 @@ namespace Microsoft.Xna.Framework
 
 	public class GameTime
 	{
-		public GameTime()
-		{
-		}
-
 		public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
 		{
 			TotalGameTime = totalGameTime;
@@ -220,15 +216,6 @@ namespace Microsoft.Xna.Framework
 		public ContentManager Content { get; set; }
 		public bool IsFixedTimeStep { get; set; }
 		public bool IsActive { get { return true; } }
-
-		public GraphicsDevice GraphicsDevice
-		{
-			get
-			{
-				IGraphicsDeviceService service = (IGraphicsDeviceService)Services.GetService(typeof(IGraphicsDeviceService));
-				return service == null ? null : service.GraphicsDevice;
-			}
-		}
 
 		internal void ComponentAdded(IGameComponent component)
 		{

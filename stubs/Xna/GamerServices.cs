@@ -1,6 +1,6 @@
 // Stands in for XNA 3.1 (Microsoft.Xna.Framework.GamerServices). The console's services are plain: the game is
-// unpaid (Guide.IsTrialMode answers true; only test code may flip the private static field "fullVersion" by
-// reflection), the guide is never visible, marketplace and messages show nothing, and nobody is signed in.
+// unpaid (Guide.IsTrialMode answers true), the guide is never visible, marketplace and messages show nothing, and
+// nobody is signed in.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,9 +9,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
 	public static class Guide
 	{
-		static bool fullVersion;
-
-		public static bool IsTrialMode { get { return !fullVersion; } }
+		public static bool IsTrialMode { get { return true; } }
 		public static bool SimulateTrialMode { get; set; }
 		public static bool IsVisible { get { return false; } }
 
