@@ -50,6 +50,16 @@ namespace BreakLimit.Tests
 			Environment.SetEnvironmentVariable("HOME", home);
 		}
 
+		protected string SaveFile(string name)
+		{
+			return Path.Combine(home, "SavedGames", "Break Limit", name);
+		}
+
+		protected static GameScreen[] Screens
+		{
+			get { return BreakLimit.Game.ScreenManager.GetScreens(); }
+		}
+
 		protected string Play(params string[][] parts)
 		{
 			ResetStatics();

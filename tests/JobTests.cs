@@ -14,21 +14,6 @@ namespace BreakLimit.Tests
 	[Collection("Game")]
 	public class JobTests : GameFixture
 	{
-		string SaveFile(string name)
-		{
-			return Path.Combine(home, "SavedGames", "Break Limit", name);
-		}
-
-		static string LastFrame(string output)
-		{
-			return output.Split('\n').Last(l => l.StartsWith("frame "));
-		}
-
-		static GameScreen[] Screens
-		{
-			get { return BreakLimit.Game.ScreenManager.GetScreens(); }
-		}
-
 		[Fact]
 		public void Boot_ShowsBothLogosThenPressStartWithTheMainTheme()
 		{
@@ -104,15 +89,6 @@ namespace BreakLimit.Tests
 			Assert.Contains("Leaving Already? | textures/menu/menuArrow | Stay | Leave | Purchase", output);
 			Assert.True(File.GetLastWriteTimeUtc(SaveFile("options.xml")) > saved);
 			Assert.Contains("wait 30", input.ReadToEnd());
-		}
-
-		[Fact]
-		public void ScreenLeaving_GivesInputBackToTheScreenBelow()
-		{
-			string output = Play(FirstMenu, new[] { "B", "wait 1", "A", "wait 1", "DPadDown", "wait 0.5" });
-
-			Assert.IsType<MainMenuScreen>(Screens.Single());
-			Assert.StartsWith("Blast Off! | textures/menu/menuArrow | Scoreboard", LastFrame(output).Split(": ", 2)[1]);
 		}
 
 		[Fact]

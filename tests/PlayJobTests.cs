@@ -30,11 +30,6 @@ namespace BreakLimit.Tests
 		// A first run's "HOLD IT!" leads to the tutorial's first choice; "No, I don't need your help!" starts play.
 		static readonly string[] SkipTutorial = { "A", "wait 5", "DPadDown", "DPadDown", "A", "wait 1" };
 
-		static GameScreen[] Screens
-		{
-			get { return BreakLimit.Game.ScreenManager.GetScreens(); }
-		}
-
 		static float TimeScale
 		{
 			get { return BreakLimit.Game.Instance.Engine.GameTimeScale; }
@@ -43,8 +38,8 @@ namespace BreakLimit.Tests
 		[Fact]
 		public void Play_ShowsTheHud_AFires_AFullMeterBreaksTheLimit_ARotationSpawnsTheNextSet()
 		{
-			steps["# orb"] = () => BGResponses.Limit(new T2DSceneObject(), level.Ship.ship, new T2DCollisionInfo(), ref resolve, ref material);
-			steps["# rotate"] = () => Scenes.Collide(level.Rotator, level.Ship.ship);
+			steps["# orb"] = () => Scenes.Collide(BGResponses.Limit, new T2DSceneObject(), level.Ship.ship);
+			steps["# rotate"] = () => Scenes.Collide(level.Rotator.Collision.OnCollision, level.Rotator, level.Ship.ship);
 
 			string output = Play(ToLevel(), SkipTutorial, new[] { "A", "wait 0.5", "# orb", "wait 0.5", "LeftTrigger", "wait 0.5", "# rotate", "wait 0.5" });
 
@@ -56,9 +51,6 @@ namespace BreakLimit.Tests
 			Assert.True(level.NextSetClone.IsRegistered);
 			Assert.Same(BreakLimit.Game.SceneCamera.SceneGraph, level.NextSetClone.SceneGraph);
 		}
-
-		T2DResolveCollisionDelegate resolve;
-		T2DCollisionMaterial material;
 
 		[Fact]
 		public void Tutorial_ShownOnAFirstRun_SteppedThrough_StartsPlay()
@@ -101,7 +93,7 @@ namespace BreakLimit.Tests
 			Assert.Contains("Game Over", output);
 			Assert.Contains("0 - % Complete", output);
 			Assert.True(BreakLimit.Game.LocalScores.containsEntryForGamertag(list, GameObjects.CurrentGame.ProfileName));
-			using (BinaryReader saved = new BinaryReader(File.OpenRead(Path.Combine(home, "SavedGames", "Break Limit", "localhighscores.xml"))))
+			using (BinaryReader saved = new BinaryReader(File.OpenRead(SaveFile("localhighscores.xml"))))
 				Assert.True(new TopScoreListContainer(saved).containsEntryForGamertag(list, GameObjects.CurrentGame.ProfileName));
 			Assert.IsType<MainMenuScreen>(Screens.Single());
 		}
@@ -112,14 +104,14 @@ namespace BreakLimit.Tests
 			steps["# end"] = () =>
 			{
 				level.Ship.ship.Position = new Vector2(0, level.Ship.EndPoint - 10);
-				Scenes.Collide(level.VictoryTile, level.Ship.ship);
+				Scenes.Collide(level.VictoryTile.Collision.OnCollision, level.VictoryTile, level.Ship.ship);
 			};
 
 			string output = Play(ToLevel("DPadDown"), SkipTutorial, new[] { "wait 0.5", "# end", "wait 6" });
 
 			Assert.Contains("Victory!", output);
 			Assert.Contains("0 - 100% Complete", output);
-			Assert.Contains("<MaxBeaten>Adept</MaxBeaten>", File.ReadAllText(Path.Combine(home, "SavedGames", "Break Limit", "games.xml")));
+			Assert.Contains("<MaxBeaten>Adept</MaxBeaten>", File.ReadAllText(SaveFile("games.xml")));
 		}
 
 		[Fact]

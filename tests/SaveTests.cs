@@ -43,7 +43,7 @@ namespace BreakLimit.Tests
 
 			Assert.True(storage.Save());
 			foreach (string file in new[] { "options.xml", "games.xml", "highscores.xml", "localhighscores.xml" })
-				Assert.True(File.Exists(Path.Combine(home, "SavedGames", "Break Limit", file)), file);
+				Assert.True(File.Exists(SaveFile(file)), file);
 			GameObjects.GameOptions = null;
 			GameObjects.CurrentGame = null;
 			BreakLimit.Game.Scores = null;

@@ -131,12 +131,12 @@ namespace BreakLimit.Tests
 			return obj;
 		}
 
-		// Fires the collision the engine would report between the two objects.
-		public static void Collide(T2DSceneObject ours, T2DSceneObject theirs)
+		// Reports to the handler the collision the engine would report between the two objects.
+		public static void Collide(T2DOnCollisionDelegate handler, T2DSceneObject ours, T2DSceneObject theirs)
 		{
 			T2DResolveCollisionDelegate resolve = null;
 			T2DCollisionMaterial material = null;
-			ours.Collision.OnCollision(ours, theirs, new T2DCollisionInfo(), ref resolve, ref material);
+			handler(ours, theirs, new T2DCollisionInfo(), ref resolve, ref material);
 		}
 	}
 }

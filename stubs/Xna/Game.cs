@@ -153,13 +153,10 @@ namespace Microsoft.Xna.Framework
 
 	public class GraphicsDeviceManager : IGraphicsDeviceService, IDisposable
 	{
-		public const int DefaultBackBufferWidth = 800;
-		public const int DefaultBackBufferHeight = 600;
-
 		public GraphicsDeviceManager(Game game)
 		{
-			PreferredBackBufferWidth = DefaultBackBufferWidth;
-			PreferredBackBufferHeight = DefaultBackBufferHeight;
+			PreferredBackBufferWidth = 800;
+			PreferredBackBufferHeight = 600;
 			MinimumVertexShaderProfile = ShaderProfile.VS_1_1;
 			MinimumPixelShaderProfile = ShaderProfile.PS_1_1;
 			SynchronizeWithVerticalRetrace = true;
