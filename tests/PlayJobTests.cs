@@ -13,8 +13,7 @@ using Xunit;
 
 namespace BreakLimit.Tests
 {
-	// The jobs in play and on the title scene, run from Game.Main on typed lines; the tests put the scenes'
-	// objects in place (Scenes) and do what the engine's collisions and movement would.
+	// The jobs in play and on the title scene, with the scenes' objects in place (Scenes).
 	[Collection("Game")]
 	public class PlayJobTests : GameFixture
 	{

@@ -7,9 +7,8 @@ using Microsoft.Xna.Framework;
 
 namespace BreakLimit.Tests
 {
-	// The objects of the title and level scenes (engine scenes, not in this repository) that the game looks up
-	// by name or is handed, with plain values, registered as loading the scene would register them. Templates
-	// stay unregistered, as a scene's templates do.
+	// The objects of the title and level scenes that the game looks up or is handed, with plain values,
+	// registered as loading the scene would; templates stay unregistered, as a scene's do.
 	public class Scenes
 	{
 		public T2DSceneObject Player, Rotator, VictoryTile, NextSetClone;
@@ -19,8 +18,8 @@ namespace BreakLimit.Tests
 			get { return Player.Components.FindComponent<ShipMovementComponent>(); }
 		}
 
-		// The level's objects, registered when the program next loads a scene and joined as the program joins a
-		// loaded scene's player (SceneManager.SetScene looks the player up again).
+		// The level's objects, registered as the program next loads a scene, then joined as the program joins a
+		// loaded scene (SceneManager.SetScene looks the player up again).
 		public static Scenes OnNextLoad()
 		{
 			Scenes scene = new Scenes();
@@ -33,12 +32,10 @@ namespace BreakLimit.Tests
 		}
 
 		// The title's attract-mode ship and the effects it drives.
-		public static Scenes Title()
+		public static void Title()
 		{
-			Scenes scene = new Scenes();
-			scene.Effects();
-			scene.Player = Register(ShipObject(true));
-			return scene;
+			Effects();
+			Register(ShipObject(true));
 		}
 
 		void Level()
@@ -76,7 +73,7 @@ namespace BreakLimit.Tests
 			Register(Player);
 		}
 
-		void Effects()
+		static void Effects()
 		{
 			for (int i = 1; i <= 4; i++)
 				Register(Effect("stars" + i));

@@ -19,7 +19,7 @@ namespace Microsoft.Xna.Framework.Content
 		}
 	}
 
-	public class ContentManager : IDisposable
+	public class ContentManager
 	{
 		Dictionary<string, object> loadedAssets = new Dictionary<string, object>();
 
@@ -64,20 +64,7 @@ namespace Microsoft.Xna.Framework.Content
 
 		public virtual void Unload()
 		{
-			foreach (object asset in loadedAssets.Values)
-			{
-				IDisposable disposable = asset as IDisposable;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
-			}
 			loadedAssets.Clear();
-		}
-
-		public void Dispose()
-		{
-			Unload();
 		}
 
 		static string Existing(string assetName, string file)
@@ -95,10 +82,7 @@ namespace Microsoft.Xna.Framework.Content
 			byte[] header = new byte[24];
 			using (FileStream stream = File.OpenRead(file))
 			{
-				if (stream.Read(header, 0, 24) < 24 || header[1] != 'P' || header[2] != 'N' || header[3] != 'G')
-				{
-					throw new ContentLoadException("Error loading \"" + file + "\". Not a PNG file.");
-				}
+				stream.ReadExactly(header, 0, 24);
 			}
 			return new int[] { ReadBigEndian(header, 16), ReadBigEndian(header, 20) };
 		}

@@ -230,16 +230,16 @@ namespace Microsoft.Xna.Framework.Graphics
 	public class SpriteFont
 	{
 		float size;
+		float spacing;
 
 		internal SpriteFont(float size, float spacing)
 		{
 			this.size = size;
-			Spacing = spacing;
+			this.spacing = spacing;
 			LineSpacing = (int)Math.Ceiling(size * 4f / 3f);
 		}
 
 		public int LineSpacing { get; set; }
-		public float Spacing { get; set; }
 
 		public Vector2 MeasureString(string text)
 		{
@@ -247,7 +247,7 @@ namespace Microsoft.Xna.Framework.Graphics
 			float width = 0f;
 			foreach (string line in lines)
 			{
-				float lineWidth = line.Length * size * 0.6f + Math.Max(line.Length - 1, 0) * Spacing;
+				float lineWidth = line.Length * size * 0.6f + Math.Max(line.Length - 1, 0) * spacing;
 				width = Math.Max(width, lineWidth);
 			}
 			return new Vector2(width, lines.Length * LineSpacing);
@@ -350,7 +350,6 @@ namespace Microsoft.Xna.Framework.Graphics
 		const string BlankTexture = "textures/blank";
 		static List<string> frameItems = new List<string>();
 		static string lastFrame = "";
-		bool begun;
 
 		public SpriteBatch(GraphicsDevice graphicsDevice)
 		{
@@ -358,25 +357,14 @@ namespace Microsoft.Xna.Framework.Graphics
 
 		public void Begin()
 		{
-			Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
 		}
 
 		public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode)
 		{
-			if (begun)
-			{
-				throw new InvalidOperationException("Begin cannot be called again until End has been successfully called.");
-			}
-			begun = true;
 		}
 
 		public void End()
 		{
-			if (!begun)
-			{
-				throw new InvalidOperationException("Begin must be called before calling End.");
-			}
-			begun = false;
 		}
 
 		public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color)
@@ -406,33 +394,15 @@ namespace Microsoft.Xna.Framework.Graphics
 
 		public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
 		{
-			if (spriteFont == null || text == null)
-			{
-				throw new ArgumentNullException(spriteFont == null ? "spriteFont" : "text");
-			}
-			CheckBegun("DrawString");
 			Record(text.Replace("\r", "").Replace('\n', ' '));
 		}
 
 		void RecordTexture(Texture2D texture)
 		{
-			if (texture == null)
-			{
-				throw new ArgumentNullException("texture");
-			}
-			CheckBegun("Draw");
 			string name = texture.Name == null ? null : texture.Name.Replace('\\', '/');
 			if (name != null && name != BlankTexture)
 			{
 				Record(name);
-			}
-		}
-
-		void CheckBegun(string method)
-		{
-			if (!begun)
-			{
-				throw new InvalidOperationException("Begin must be called before calling " + method + ".");
 			}
 		}
 
