@@ -217,9 +217,12 @@ namespace GarageGames.Torque.Core
 			{
 				SceneGraph = null;
 			}
-			foreach (TorqueObject member in objects.FindAll(o => o is T2DSceneObject && ((T2DSceneObject)o).SceneGraph == obj))
+			if (obj is T2DSceneGraph)
 			{
-				Unregister(member);
+				foreach (TorqueObject member in objects.FindAll(o => o is T2DSceneObject && ((T2DSceneObject)o).SceneGraph == obj))
+				{
+					Unregister(member);
+				}
 			}
 			T2DSceneObject sceneObject = obj as T2DSceneObject;
 			if (sceneObject != null && sceneObject.SceneGraph != null)
