@@ -174,8 +174,8 @@ namespace GarageGames.Torque.Core
 
 		public static TorqueObjectDatabase Instance { get; internal set; } = new TorqueObjectDatabase();
 
-		// A scene object joins its own scene graph, or else the loaded scene's, before its components register. An
-		// object that a component marks for unregister leaves again once its registration ends.
+		// A scene object joins its scene graph, or else the loaded scene's, before its components register; an
+		// object marked for unregister while registering leaves once that ends.
 		public bool Register(TorqueObject obj)
 		{
 			if (obj.IsRegistered)
@@ -204,7 +204,7 @@ namespace GarageGames.Torque.Core
 		}
 
 		// The object leaves the database, its scene graph and the process list; its components' _OnUnregister run.
-		// A scene graph takes the objects in it along.
+		// A scene graph takes its objects along.
 		public void Unregister(TorqueObject obj)
 		{
 			if (!obj.IsRegistered)
