@@ -192,7 +192,7 @@ namespace BreakLimit.Globals
         public static void DrawFullscreenQuad(SpriteBatch spriteBatch, Texture2D texture, int width, int height, Effect effect)
         {
             // Start the current technique.
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             effect.Begin();
             effect.CurrentTechnique.Passes[0].Begin();
             spriteBatch.Draw(texture, new Rectangle(0, 0, width, height), Color.White);
