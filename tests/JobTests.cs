@@ -6,6 +6,7 @@ using BreakLimit.Gameplay.Classes;
 using BreakLimit.Globals;
 using BreakLimit.Interface.Screens;
 using BreakLimit.Interface.Templates;
+using DalriNo;
 using Xunit;
 
 namespace BreakLimit.Tests
@@ -40,6 +41,7 @@ namespace BreakLimit.Tests
 				Assert.True(File.Exists(SaveFile(file)), file);
 			Assert.Equal(GameState.State.MainMenu, GameState.CurrentState);
 
+			File.Delete(SaveFile("localhighscores.xml"));
 			string next = Play(Boot, new[] { "Start", "wait 1" });
 
 			Assert.DoesNotContain("Before you begin", next);
@@ -49,20 +51,26 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void FirstRun_SetupOptions_OpensTheOptionsAndSavesThemOnLeaving()
+		public void FirstRun_SetupOptions_OpensTheOptions_BDropsTheChangesAndSaves()
 		{
-			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "A", "wait 1", "B", "wait 1" });
+			string output = Play(Boot, new[] { "Start", "wait 1", "DPadDown", "A", "wait 1", "DPadDown", "A", "DPadLeft", "DPadLeft", "A", "B", "wait 1" });
 
 			Assert.Contains("Set Options", output);
 			Assert.IsType<MainMenuScreen>(Screens.Single());
 			Assert.Contains("<Version>2</Version>", File.ReadAllText(SaveFile("options.xml")));
+			Assert.Contains("<MusicVolume>5</MusicVolume>", File.ReadAllText(SaveFile("options.xml")));
+			Assert.Equal(5, GameObjects.GameOptions.MusicVolume);
 			Assert.True(File.Exists(SaveFile("games.xml")));
 		}
 
 		[Fact]
-		public void SavedOptionsOfAnOlderVersion_AskAgain()
+		public void SavedOptionsOfAnOlderVersion_AskAgain_KeepingTheScores()
 		{
 			Play(FirstMenu);
+			TopScoreListContainer scores = new TopScoreListContainer(12, 10);
+			scores.addEntry(0, new TopScoreEntry("Kept", 5, "00:01:000"), null);
+			using (BinaryWriter saved = new BinaryWriter(File.Create(SaveFile("localhighscores.xml"))))
+				scores.save(saved);
 			foreach (string file in new[] { "options.xml", "games.xml" })
 				File.WriteAllText(SaveFile(file), File.ReadAllText(SaveFile(file)).Replace("<Version>2</Version>", "<Version>1</Version>"));
 
@@ -70,6 +78,7 @@ namespace BreakLimit.Tests
 
 			Assert.Contains("options definition is out of date", output);
 			Assert.Contains("<Version>2</Version>", File.ReadAllText(SaveFile("games.xml")));
+			Assert.True(BreakLimit.Game.LocalScores.containsEntryForGamertag(0, "Kept"));
 			Assert.IsType<MainMenuScreen>(Screens.Single());
 		}
 

@@ -90,7 +90,7 @@ namespace BreakLimit.Tests
 			int list = 0;
 
 			Assert.Contains("Game Over", output);
-			Assert.Contains("0 - % Complete", output);
+			Assert.Contains("0 - 0% Complete", output);
 			Assert.True(BreakLimit.Game.LocalScores.containsEntryForGamertag(list, GameObjects.CurrentGame.ProfileName));
 			using (BinaryReader saved = new BinaryReader(File.OpenRead(SaveFile("localhighscores.xml"))))
 				Assert.True(new TopScoreListContainer(saved).containsEntryForGamertag(list, GameObjects.CurrentGame.ProfileName));
@@ -98,16 +98,24 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void Victory_PastTheLevelsEndAtAdept_RecordsAdeptBeaten()
+		public void Victory_PastTheLevelsEndAtAdept_RecordsAdeptBeaten_AndOnlyThenDeletesItsTemplates()
 		{
+			bool kept = false;
+			steps["# bump"] = () =>
+			{
+				Scenes.Collide(level.VictoryTile.Collision.OnCollision, level.VictoryTile, new T2DSceneObject());
+				kept = !level.FirstSet.MarkForDelete;
+			};
 			steps["# end"] = () =>
 			{
 				level.Ship.ship.Position = new Vector2(0, level.Ship.EndPoint - 10);
 				Scenes.Collide(level.VictoryTile.Collision.OnCollision, level.VictoryTile, level.Ship.ship);
 			};
 
-			string output = Play(ToLevel("DPadDown"), SkipTutorial, new[] { "wait 0.5", "# end", "wait 6" });
+			string output = Play(ToLevel("DPadDown"), SkipTutorial, new[] { "wait 0.5", "# bump", "wait 0.5", "# end", "wait 6" });
 
+			Assert.True(kept);
+			Assert.True(level.FirstSet.MarkForDelete);
 			Assert.Contains("Victory!", output);
 			Assert.Contains("0 - 100% Complete", output);
 			Assert.Contains("<MaxBeaten>Adept</MaxBeaten>", File.ReadAllText(SaveFile("games.xml")));
@@ -130,14 +138,20 @@ namespace BreakLimit.Tests
 		}
 
 		[Fact]
-		public void SoftReset_InPlay_BringsBackTheLogos()
+		public void SoftReset_InPlay_BringsBackTheLogos_ThenTheSaveLoadsWithoutItsOptions()
 		{
-			Play(ToLevel(), SkipTutorial, new[] { "Back Start LeftShoulder RightShoulder", "wait 1" });
+			object[] reset = null;
+			steps["# reset"] = () =>
+			{
+				reset = new object[] { Screens.Single().GetType(), GameState.CurrentState, GameObjects.CurrentGame, level.Player.IsRegistered };
+				File.Delete(SaveFile("options.xml"));
+			};
 
-			Assert.IsType<LogoScreen>(Screens.Single());
-			Assert.Equal(GameState.State.Logo, GameState.CurrentState);
-			Assert.Null(GameObjects.CurrentGame);
-			Assert.False(level.Player.IsRegistered);
+			Play(ToLevel(), SkipTutorial, new[] { "Back Start LeftShoulder RightShoulder", "wait 1", "# reset" }, Boot, new[] { "Start", "wait 1" });
+
+			Assert.Equal(new object[] { typeof(LogoScreen), GameState.State.Logo, null, false }, reset);
+			Assert.NotNull(GameObjects.CurrentGame);
+			Assert.IsType<MainMenuScreen>(Screens.Single());
 		}
 	}
 }

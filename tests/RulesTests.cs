@@ -91,6 +91,16 @@ namespace BreakLimit.Tests
 			rock.Components.AddComponent(hazard);
 			TorqueObjectDatabase.Instance.Register(rock);
 			Assert.Equal(200.1f, hazard.Life, 2);
+
+			// Registered objects cloned, as a pool clones its object, keep the scaled life.
+			T2DSceneObject wasp = new T2DSceneObject();
+			wasp.Components.AddComponent(new WaspComponent { Life = 300 });
+			TorqueObjectDatabase.Instance.Register(wasp);
+			T2DSceneObject rockClone = (T2DSceneObject)rock.Clone(), waspClone = (T2DSceneObject)wasp.Clone();
+			TorqueObjectDatabase.Instance.Register(rockClone);
+			TorqueObjectDatabase.Instance.Register(waspClone);
+			Assert.Equal(200.1f, rockClone.Components.FindComponent<HazardComponent>().Life, 2);
+			Assert.Equal(200.1f, waspClone.Components.FindComponent<WaspComponent>().Life, 2);
 		}
 
 		[Fact]

@@ -11,7 +11,7 @@ namespace BreakLimit.Tests
 	// registered as loading the scene would; templates stay unregistered, as a scene's do.
 	public class Scenes
 	{
-		public T2DSceneObject Player, Rotator, VictoryTile, NextSetClone;
+		public T2DSceneObject Player, Rotator, VictoryTile, NextSetClone, FirstSet;
 
 		public ShipMovementComponent Ship
 		{
@@ -45,7 +45,7 @@ namespace BreakLimit.Tests
 				Register(new T2DSceneObject { Name = name });
 
 			// The template set in play, and the next one, parked until a world rotation enables it.
-			T2DSceneObject firstSet = new T2DSceneObject();
+			T2DSceneObject firstSet = FirstSet = new T2DSceneObject();
 			firstSet.Components.AddComponent(new TemplateManagerComponent { Register = true });
 			T2DSceneObject nextSet = new T2DSceneObject();
 			TemplateManagerComponent next = new TemplateManagerComponent();
@@ -61,7 +61,7 @@ namespace BreakLimit.Tests
 			Rotator.Components.AddComponent(new WorldRotatorComponent { Rotate = 90, UnregisterManager = firstSet, RegisterManager = nextSet });
 			Register(Rotator);
 			VictoryTile = Body();
-			VictoryTile.Components.AddComponent(new VictoryComponent());
+			VictoryTile.Components.AddComponent(new VictoryComponent { UnregisterTemplate = firstSet });
 			Register(VictoryTile);
 
 			Player = ShipObject(false);

@@ -21,8 +21,8 @@ namespace BreakLimit.Gameplay.Classes
             if (sourceRegion.Width > texture.Width || sourceRegion.Height > texture.Height)
                 throw new System.NotSupportedException("Source rectangle can not be larger than the texture size.");
 
-            int rows = sourceRegion.Height / (int)cellSize.Y;
-            int columns = sourceRegion.Width / (int)cellSize.X;
+            int rows = (sourceRegion.Height + bufferY) / ((int)cellSize.Y + bufferY);
+            int columns = (sourceRegion.Width + bufferX) / ((int)cellSize.X + bufferX);
             int currIndex = 0;
 
             Frames = new Rectangle[rows * columns];

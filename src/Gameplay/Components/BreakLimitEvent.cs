@@ -42,8 +42,8 @@ namespace BreakLimit.Gameplay.Components
             move = endPos - startPos;
             moveTime = 0f;
             phase = 0;
-            origins[0] = Fonts.TextFont.MeasureString(Break);
-            origins[1] = Fonts.TextFont.MeasureString(Limit);
+            origins[0] = Fonts.HeaderFont.MeasureString(Break);
+            origins[1] = Fonts.HeaderFont.MeasureString(Limit);
             Event = new EventHandler<EventArgs>(Expire);
         }
 
@@ -56,8 +56,8 @@ namespace BreakLimit.Gameplay.Components
             move = endPos - startPos;
             moveTime = 0f;
             phase = 0;
-            origins[0] = Fonts.TextFont.MeasureString(Break);
-            origins[1] = Fonts.TextFont.MeasureString(Limit);
+            origins[0] = Fonts.HeaderFont.MeasureString(Break);
+            origins[1] = Fonts.HeaderFont.MeasureString(Limit);
             Game.EventManager.Add(this);
         }
 
@@ -92,7 +92,7 @@ namespace BreakLimit.Gameplay.Components
                     if (transitionMove > .75f)
                     {
                         transitionColor =
-                            (1 - ((transitionMove - .75f) / (totalTime * .25f)));
+                            (1 - ((transitionMove - .75f) / .25f));
                     }
                 }
                 else

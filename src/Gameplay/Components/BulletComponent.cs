@@ -53,6 +53,7 @@ namespace BreakLimit.Gameplay.Components
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
+            ((BulletComponent)obj).TBulletTypes = TBulletTypes;
         }
 
         /// <summary>

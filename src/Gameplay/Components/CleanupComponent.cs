@@ -95,6 +95,17 @@ namespace BreakLimit.Gameplay.Components
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
+            CleanupComponent cleanup = (CleanupComponent)obj;
+            cleanup.Clean1 = Clean1;
+            cleanup.Clean2 = Clean2;
+            cleanup.Clean3 = Clean3;
+            cleanup.Clean4 = Clean4;
+            cleanup.Clean5 = Clean5;
+            cleanup.Clean6 = Clean6;
+            cleanup.Clean7 = Clean7;
+            cleanup.Clean8 = Clean8;
+            cleanup.Clean9 = Clean9;
+            cleanup.Clean10 = Clean10;
         }
 
         public void DoCleanup(T2DSceneObject ourObject, T2DSceneObject theirObject, T2DCollisionInfo info, ref T2DResolveCollisionDelegate resolve, ref T2DCollisionMaterial physicsMaterial)

@@ -23,7 +23,7 @@ namespace BreakLimit.Gameplay.Components
         public void AddScore(float iDelay, Vector2 start, Vector2 end, int score)
         {
             ScoreEvents[cScore].Reset(iDelay, start, end, score);
-            Events.Add(ScoreEvents[cScore]);
+            Add(ScoreEvents[cScore]);
             cScore++;
             if (cScore > 99)
                 cScore = 0;
@@ -31,7 +31,8 @@ namespace BreakLimit.Gameplay.Components
 
         public void Add(DelayedEvent addEvent)
         {
-            Events.Add(addEvent);
+            if (!Events.Contains(addEvent))
+                Events.Add(addEvent);
         }
 
         public void Add(ButtonCombo combo)

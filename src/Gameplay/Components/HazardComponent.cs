@@ -45,7 +45,7 @@ namespace BreakLimit.Gameplay.Components
             }
             else
             {
-                if (!SceneObject.MarkForTemplate)
+                if (!SceneObject.MarkForTemplate && !this.Owner.MarkForDelete)
                 {
                     if (SoundEffect != null)
                     {
@@ -149,6 +149,7 @@ namespace BreakLimit.Gameplay.Components
             nobj.Points = this.Points;
             nobj.Damage = this.Damage;
             nobj.Life = this.Life;
+            nobj.MaxLife = this.MaxLife;
             nobj.SoundEffect = this.SoundEffect;
             nobj.HitEffect = this.HitEffect;
             nobj.Explosion = this.Explosion;

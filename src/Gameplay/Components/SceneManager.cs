@@ -55,6 +55,7 @@ namespace BreakLimit.Gameplay.Components
             if (_sceneCams[slot] != null)
             {
                 BreakLimit.Game.Instance.SceneLoader.Unload(unloadScene);
+                _sceneCams[slot] = null;
             }
         }
 
@@ -106,7 +107,7 @@ namespace BreakLimit.Gameplay.Components
             }
             else
             {
-                Assert.Fatal(true, "Camera does not exist!");
+                Assert.Fatal(false, "Camera does not exist!");
             }
         }
 

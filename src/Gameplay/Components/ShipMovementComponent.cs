@@ -1251,6 +1251,7 @@ namespace BreakLimit.Gameplay.Components
             if (thrust.IsRegistered) { thrust.MarkForDelete = true; }
             if (light.IsRegistered) { light.MarkForDelete = true; }
             if (burstwave.IsRegistered) { burstwave.MarkForDelete = true; }
+            if (deathBoom != null && deathBoom.IsRegistered) { deathBoom.MarkForDelete = true; }
 
             ship = null;
             shipEngine = null;

@@ -150,6 +150,8 @@ namespace BreakLimit.Gameplay.Components
         {
             if (this.Templates == null)
                 this.Templates = new List<T2DSceneObject>(500);
+            if (this.RemoveTemplates == null)
+                this.RemoveTemplates = new List<T2DSceneObject>(200);
             Templates.Add(NewTemplate);
         }
 

@@ -2,8 +2,8 @@
  * Ends the run when the player's ship touches the tile that owns this component. Registering fails
  * unless the owner is a T2DSceneObject. Otherwise it hooks DoVictory onto the owner's
  * T2DCollisionComponent, so every collision that component reports comes here. On a hit by the
- * ship, DoVictory finalizes the ship with true and marks the tile for deletion. It can also delete
- * a set of templates through the TemplateManagerComponent found on UnregisterTemplate.
+ * ship, DoVictory finalizes the ship with true and marks the tile for deletion. That hit can also
+ * delete a set of templates through the TemplateManagerComponent found on UnregisterTemplate.
  */
 using System;
 using System.Collections.Generic;
@@ -52,12 +52,11 @@ namespace BreakLimit.Gameplay.Components
             {
                 GameObjects.CurrentGame.Ship.Finalize(true);
                 (Owner as GarageGames.Torque.T2D.T2DSceneObject).MarkForDelete = true;
-            }
-            // This check sits outside the ship test, so it runs for every collision passed in.
-            if (UnregisterTemplate != null)
-            {
-                TemplateManagerComponent manager = UnregisterTemplate.Components.FindComponent<TemplateManagerComponent>();
-                manager.Delete();
+                if (UnregisterTemplate != null)
+                {
+                    TemplateManagerComponent manager = UnregisterTemplate.Components.FindComponent<TemplateManagerComponent>();
+                    manager.Delete();
+                }
             }
         }
 

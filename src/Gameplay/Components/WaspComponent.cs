@@ -52,11 +52,11 @@ namespace BreakLimit.Gameplay.Components
 			}
 			else
 			{
-				if (!((GarageGames.Torque.Core.TorqueObject)SceneObject).MarkForTemplate)
+				if (!((GarageGames.Torque.Core.TorqueObject)SceneObject).MarkForTemplate && !base.Owner.MarkForDelete)
 				{
 					if (SoundEffect != null)
 					{
-						GarageGames.Torque.GameUtil.SoundManager.Instance.PlaySound("BreakLimit", "wasp_death");
+						GarageGames.Torque.GameUtil.SoundManager.Instance.PlaySound("BreakLimit", SoundEffect);
 					}
 					if (Explosion != SpawnType.None)
 					{
@@ -209,6 +209,7 @@ namespace BreakLimit.Gameplay.Components
 			wc.Points = Points;
 			wc.Damage = Damage;
 			wc.Life = Life;
+			wc.MaxLife = MaxLife;
 			wc.SoundEffect = SoundEffect;
 			wc.HitEffect = HitEffect;
 			wc.Explosion = Explosion;

@@ -58,7 +58,7 @@ namespace BreakLimit.Gameplay.Components
                 if (transitionMove > .75f)
                 {
                     transitionColor =
-                        (1 - ((transitionMove - .75f) / (totalTime * .25f)));
+                        (1 - ((transitionMove - .75f) / .25f));
                 }
             }
         }

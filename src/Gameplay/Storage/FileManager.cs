@@ -115,6 +115,10 @@ namespace BreakLimit.Gameplay.Storage {
             fs.Close();
             br = null;
             fs = null;
+            if (!device.FileExists(s_localscoreFile)) {
+                Game.LocalScores = new TopScoreListContainer(12, 10);
+                return;
+            }
             fs = device.GetReadStream(s_localscoreFile);
             br = new BinaryReader(fs);
             Game.LocalScores = new TopScoreListContainer(br);

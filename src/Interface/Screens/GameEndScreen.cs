@@ -63,7 +63,7 @@ namespace BreakLimit.Interface.Screens
                 titleColor = Color.Red;
                 totalScore.Clear();
                 totalScore.Append(" - ");
-                if (BreakLimit.Globals.GameObjects.CurrentGame.Ship.CompletionPercent > 0)
+                if (BreakLimit.Globals.GameObjects.CurrentGame.Ship.CompletionPercent >= 0)
                     totalScore.AppendNumber(BreakLimit.Globals.GameObjects.CurrentGame.Ship.CompletionPercent);
                 totalScore.Append("% Complete");
                 holdScore = holdScore + totalScore.StringBuilder.ToString();

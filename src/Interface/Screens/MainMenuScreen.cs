@@ -81,6 +81,7 @@ namespace BreakLimit.Interface.Screens {
                     else
                         if (Game.ScreenManager.Storage.device.HasValidStorageDevice) {
                             Game.ScreenManager.Storage.OnLoadSucceeded += new EventHandler<EventArgs>(SetLoadedOptions);
+                            Game.ScreenManager.Storage.OnLoadFailed += new EventHandler<EventArgs>(SetLoadedOptions);
                             Game.ScreenManager.Storage.Load();
                         }
                 }
@@ -121,8 +122,10 @@ namespace BreakLimit.Interface.Screens {
                     nPopUp.Menu2 += new EventHandler<EventArgs>(ShowOptions);
                     ScreenManager.AddScreen(nPopUp);
                     GameObjects.GameOptions.SetStarting();
-                    Game.Scores = new TopScoreListContainer(12, 100);
-                    Game.LocalScores = new TopScoreListContainer(12, 10);
+                    if (Game.Scores == null)
+                        Game.Scores = new TopScoreListContainer(12, 100);
+                    if (Game.LocalScores == null)
+                        Game.LocalScores = new TopScoreListContainer(12, 10);
                 }
             }
             GameObjects.GameOptions.CheckAspect();

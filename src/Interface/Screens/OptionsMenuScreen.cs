@@ -123,7 +123,7 @@ namespace BreakLimit.Interface.Screens
         {
             // Copy the loaded options into our options.
             newOptions = GameObjects.GameOptions;
-            oldOptions = newOptions;
+            oldOptions = CopyOptions(newOptions);
 
             (MenuEntries[0] as ScreenAdjustMenuEntry).Adjust = newOptions.ViewShift;
             (MenuEntries[1] as VolumeAdjustMenuEntry).Volume = newOptions.MusicVolume;
@@ -149,7 +149,10 @@ namespace BreakLimit.Interface.Screens
 
         protected override void OnCancel()
         {
-            //Save the options, and close up shop.
+            //Drop the changes, save the old options, and close up shop.
+            newOptions = oldOptions;
+            GameObjects.SFX.SetVolume(newOptions.SoundVolume * 0.2f);
+            GameObjects.Music.SetVolume(newOptions.MusicVolume * 0.2f);
             newOptions.Version = OptionsMenuScreen.version;
             GameObjects.GameOptions = newOptions;
             ScreenManager.Storage.Save();
@@ -236,6 +239,7 @@ namespace BreakLimit.Interface.Screens
             return new OptionValues() { MusicVolume = copyThis.MusicVolume,
                 SoundVolume = copyThis.SoundVolume,
                 Vibration = copyThis.Vibration,
+                HidePoints = copyThis.HidePoints,
                 ViewShift = copyThis.ViewShift,
                 Version = copyThis.Version
             };

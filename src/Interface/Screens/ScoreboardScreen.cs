@@ -160,7 +160,7 @@ namespace BreakLimit.Interface.Screens
                 SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
                 SignedInGamer gamer = Helper.GetSignedInGamer(Controls.GamerInput);
 
-                if (gamer != null && gamer.Privileges.AllowProfileViewing != GamerPrivilegeSetting.Blocked)
+                if (gamer != null && gamer.Privileges.AllowCommunication != GamerPrivilegeSetting.Blocked)
                 {
                     FriendCollection friendsList = gamer.GetFriends();
                     List<Gamer> signTo = new List<Gamer>();

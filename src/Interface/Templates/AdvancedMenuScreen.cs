@@ -285,6 +285,14 @@ namespace BreakLimit.Interface.Templates
                     --selectedEntry;
                     if (selectedEntry < 0)
                         selectedEntry = menuEntries.Count - 1;
+                    while (!menuEntries[selectedEntry].Enabled)
+                    {
+                        --selectedEntry;
+                        if (selectedEntry < 0)
+                        {
+                            selectedEntry = menuEntries.Count - 1;
+                        }
+                    }
                     OnSelectionChanged(selectedEntry);
                 }
                 // Locked scroll move
@@ -310,6 +318,14 @@ namespace BreakLimit.Interface.Templates
                     ++selectedEntry;
                     if (selectedEntry >= menuEntries.Count)
                         selectedEntry = 0;
+                    while (!menuEntries[selectedEntry].Enabled)
+                    {
+                        ++selectedEntry;
+                        if (selectedEntry >= menuEntries.Count)
+                        {
+                            selectedEntry = 0;
+                        }
+                    }
                     OnSelectionChanged(selectedEntry);
                 }
                 // Locked scroll move

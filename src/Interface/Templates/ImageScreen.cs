@@ -98,7 +98,7 @@ namespace BreakLimit.Interface.Templates
 				rect.Height += (int)(0.2f * rect.Height);
                 ScreenManager.SpriteBatch.Draw(_texture, rect, boxColor);
 				TextHelper.DrawText(ScreenManager.SpriteBatch, Fonts.TextFont, usageText, 
-					new Color(Color.Black, 0.5f * TransitionAlpha), boxColor,
+					new Color(Color.Black, 0.5f * TransitionAlpha / 255.0f), boxColor,
 					1f, 0f, posText + new Vector2(0,_texture.Height), Vector2.Zero);
 			}
         }

@@ -3,9 +3,9 @@
  * its owner when the screen has been fully black long enough to swap levels. The constructor fixes
  * the layout and picks the tip, and LoadContent builds a one-pixel texture. Once TransitionAlpha
  * reaches 255, Update counts frames and then raises OnBlack once. An Immediate screen then leaves
- * on its own, while an Event screen waits for TriggerOff. Either way OnFinished and EndTransition
- * are queued as delayed events that fire after the fade-out time, and EndTransition sets the
- * shared TransitionScreen.IsTransitioned flag to true.
+ * on its own, while an Event screen waits for TriggerOff. Either way OnFinished, if anything
+ * listens, and EndTransition are queued as delayed events that fire after the fade-out time, and
+ * EndTransition sets the shared TransitionScreen.IsTransitioned flag to true.
  */
 #region Using Statements
 using System;
@@ -98,6 +98,8 @@ namespace BreakLimit.Interface.Templates
 
         public override void UnloadContent()
         {
+            if (bgTexture != null)
+                bgTexture.Dispose();
             bgTexture = null;
             base.UnloadContent();
         }
@@ -125,14 +127,14 @@ namespace BreakLimit.Interface.Templates
                 {
                     // Both events wait TransitionOffTime seconds, the length of the fade-out, so
                     // OnFinished and the flag arrive as the fade ends. When nothing listens to
-                    // OnFinished both are skipped, but the screen still exits.
+                    // OnFinished only the flag is set.
                     DelayedEvent finishedEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
                     finishedEvent.Event += OnFinished;
                     Game.EventManager.Add(finishedEvent);
-                    DelayedEvent endEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
-                    endEvent.Event += EndTransition;
-                    Game.EventManager.Add(endEvent);
                 }
+                DelayedEvent endEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
+                endEvent.Event += EndTransition;
+                Game.EventManager.Add(endEvent);
                 ExitScreen();
             }
             // Passes false for coveredByOtherScreen, so a screen drawn on top never counts as
@@ -156,10 +158,10 @@ namespace BreakLimit.Interface.Templates
                 DelayedEvent finishedEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
                 finishedEvent.Event += OnFinished;
                 Game.EventManager.Add(finishedEvent);
-                DelayedEvent endEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
-                endEvent.Event += EndTransition;
-                Game.EventManager.Add(endEvent);
             }
+            DelayedEvent endEvent = new DelayedEvent((float)TransitionOffTime.TotalSeconds);
+            endEvent.Event += EndTransition;
+            Game.EventManager.Add(endEvent);
             ExitScreen();
         }
 

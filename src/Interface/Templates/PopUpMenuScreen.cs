@@ -214,9 +214,8 @@ namespace BreakLimit.Interface.Templates {
 
         protected override void OnSelectEntry(int entryIndex) {
 
-            // Entries 0 and 4 always play the select sound and close the pop-up, raising their
-            // event only if it has a handler. Entries 1 to 3 do nothing at all unless a handler is
-            // attached. Any index above 4 is ignored.
+            // Each entry plays the select sound and closes the pop-up, raising its event only if
+            // it has a handler. Any index above 4 is ignored.
             switch (entryIndex) {
                 case 0:
                     if (Menu1 != null) Menu1(this, EventArgs.Empty);
@@ -224,28 +223,19 @@ namespace BreakLimit.Interface.Templates {
                     ExitScreen();
                     break;
                 case 1:
-                    if (Menu2 != null)
-                    {
-                        Menu2(this, EventArgs.Empty);
-                        SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
-                        ExitScreen();
-                    }
+                    if (Menu2 != null) Menu2(this, EventArgs.Empty);
+                    SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
+                    ExitScreen();
                     break;
                 case 2:
-                    if (Menu3 != null)
-                    {
-                        Menu3(this, EventArgs.Empty);
-                        SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
-                        ExitScreen();
-                    }
+                    if (Menu3 != null) Menu3(this, EventArgs.Empty);
+                    SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
+                    ExitScreen();
                     break;
                 case 3:
-                    if (Menu4 != null)
-                    {
-                        Menu4(this, EventArgs.Empty);
-                        SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
-                        ExitScreen();
-                    }
+                    if (Menu4 != null) Menu4(this, EventArgs.Empty);
+                    SoundManager.Instance.PlaySound("BreakLimit", "menu_select");
+                    ExitScreen();
                     break;
                 case 4:
                     if (Menu5 != null) Menu5(this, EventArgs.Empty);

@@ -327,7 +327,8 @@ namespace BreakLimit.Interface.Templates
                 {
                     // Sign-out during an active sync pass resets the profile name and stops sync
                     // without restarting it.
-                    GameObjects.CurrentGame.ProfileName = "Guest";
+                    if (BreakLimit.Globals.GameObjects.CurrentGame != null)
+                        GameObjects.CurrentGame.ProfileName = "Guest";
                     BreakLimit.Game.OnlineSyncManager.stop(null);
                 }
                 else if (gamer == null && BreakLimit.Globals.GameObjects.CurrentGame != null && BreakLimit.Globals.GameObjects.CurrentGame.ProfileName != "Guest")

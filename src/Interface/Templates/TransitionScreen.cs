@@ -69,6 +69,8 @@ namespace BreakLimit.Interface.Templates
         public override void UnloadContent()
         {
             logoTexture = null;
+            if (bgTexture != null)
+                bgTexture.Dispose();
             bgTexture = null;
             base.UnloadContent();
         }

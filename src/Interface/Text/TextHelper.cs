@@ -57,10 +57,10 @@ namespace BreakLimit.Interface.Text
                     // Append it to the text
                     sb.Append(words[tempInt]);
 
-                    // Set the line width to the width of the word and space
-                    lineWidth = tempVector.X + spaceWidth;
+                    // Start the new line empty
+                    lineWidth = 0f;
                 }
-                else if ((lineWidth + tempVector.X) < maxLineWidth)
+                else if ((lineWidth + tempVector.X) < maxLineWidth || lineWidth == 0f)
                 {
                     // Append the word and a space to the text
                     sb.Append(words[tempInt] + " ");
