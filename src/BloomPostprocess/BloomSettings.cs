@@ -18,14 +18,12 @@ namespace BreakLimit.BloomPostprocess
     {
         #region Fields
 
+        // Name of a preset, for display purposes.
+        public readonly string Name;
+
         // Controls how bright a pixel needs to be before it will bloom.
         // Zero makes everything bloom equally, while higher values select
         // only brighter colors. Somewhere between 0.25 and 0.5 is good.
-        public readonly string Name;
-        /// <summary>
-        /// The threshold described in the comment above; Name, declared beside it, only labels the
-        /// preset.
-        /// </summary>
         public readonly float BloomThreshold;
 
         // Controls how much blurring is applied to the bloom image.
@@ -35,19 +33,12 @@ namespace BreakLimit.BloomPostprocess
         // Controls the amount of the bloom and base images that
         // will be mixed into the final scene. Range 0 to 1.
         public readonly float BloomIntensity;
-        /// <summary>
-        /// Paired with BloomIntensity in the final mix: the preset keeps the base at 1 and adds
-        /// bloom at 0.25.
-        /// </summary>
         public readonly float BaseIntensity;
 
         // Independently control the color saturation of the bloom and
         // base images. Zero is totally desaturated, 1.0 leaves saturation
         // unchanged, while higher values increase the saturation level.
         public readonly float BloomSaturation;
-        /// <summary>
-        /// Pairs with BloomSaturation; the preset sets both to 1.
-        /// </summary>
         public readonly float BaseSaturation;
 
         #endregion
