@@ -5,7 +5,7 @@ using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;
 
 /// <summary>
-/// This namesapce is to handle setting and writing values for online multiplayer
+/// This namespace is to handle setting and writing values for online multiplayer
 /// </summary>
 namespace DalriNo
 {
@@ -27,7 +27,7 @@ namespace DalriNo
         void endSynchronization();
 
         /// <summary>
-        /// This tells then of OnlineSync objects to change the upper bounds of records so they are unique
+        /// This tells the OnlineSync objects to change the upper bounds of records so they are unique
         /// </summary>
         void prepareForSending();
 
