@@ -59,7 +59,7 @@ namespace BreakLimit.Globals
             float opacity = screen.TransitionAlpha / 255f;
             if (Game.DisplayMode == BreakLimit.Game.ViewMode.HD)
             {
-                Rectangle ret = new Rectangle((int)(ScreenCenter.X - imageSize.X / 2f - 10), (int)15, (int)imageSize.X + 20, (int)imageSize.Y + 20);
+                Rectangle ret = new Rectangle((int)(ScreenCenter.X - imageSize.X / 2f - 10), 15, (int)imageSize.X + 20, (int)imageSize.Y + 20);
                 Game.ScreenManager.DrawRectangle(ret, new Color(Color.Black, .85f * opacity));
                 BreakLimit.Interface.Text.TextHelper.DrawText(sb, Fonts.TextFont, Text,
                     new Color(.25f, .396f, .75f, opacity), new Color(.792f, .952f, 1f, opacity), 1f, 0f, new Vector2((float)ret.X + 10, (float)ret.Y + 10),
@@ -67,7 +67,7 @@ namespace BreakLimit.Globals
             }
             else
             {
-                Rectangle ret = new Rectangle((int)(ScreenCenter.X - imageSize.X / 2f - 10), (int)15, (int)imageSize.X + 20, (int)imageSize.Y + 20);
+                Rectangle ret = new Rectangle((int)(ScreenCenter.X - imageSize.X / 2f - 10), 15, (int)imageSize.X + 20, (int)imageSize.Y + 20);
                 Game.ScreenManager.DrawRectangle(ret, new Color(Color.Black, .85f * opacity));
                 BreakLimit.Interface.Text.TextHelper.DrawText(sb, Fonts.TextFont, Text,
                     new Color(.25f, .396f, .75f, opacity), new Color(.792f, .952f, 1f, opacity), 1f, 0f, new Vector2((float)ret.X + 10, (float)ret.Y + 10),
@@ -105,7 +105,7 @@ namespace BreakLimit.Globals
             {
                 Vector2 center;
                 Viewport viewport = Game.ScreenManager.GraphicsDevice.Viewport;
-                center = new Vector2(viewport.Width / 2f, (float)(Game.ScreenManager.GraphicsDevice.Viewport.Height / 2f));
+                center = new Vector2(viewport.Width / 2f, Game.ScreenManager.GraphicsDevice.Viewport.Height / 2f);
                 return center;
             }
         }
