@@ -103,10 +103,8 @@ namespace BreakLimit.Globals
         {
             get
             {
-                Vector2 center;
                 Viewport viewport = Game.ScreenManager.GraphicsDevice.Viewport;
-                center = new Vector2(viewport.Width / 2f, Game.ScreenManager.GraphicsDevice.Viewport.Height / 2f);
-                return center;
+                return new Vector2(viewport.Width / 2f, Game.ScreenManager.GraphicsDevice.Viewport.Height / 2f);
             }
         }
 
@@ -169,8 +167,7 @@ namespace BreakLimit.Globals
 
         public static int RealRandom(int minimum, int maximum)
         {
-            int rand = minimum + random.Next() % (maximum - minimum + 1);
-            return rand;
+            return minimum + random.Next() % (maximum - minimum + 1);
         }
 
         public static Vector2 RandomDirection()
