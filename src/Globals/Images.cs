@@ -12,7 +12,7 @@ namespace BreakLimit.Globals
         /// </summary>
         public static Texture2D menuArrow;
 
-        public static Texture2D[] buttons = new Texture2D[8];
+        public static Texture2D[] buttons = new Texture2D[(int)ButtonImages.MaxAmount];
         public static Color[] colors = new Color[2];
 
         /// <summary>
