@@ -142,7 +142,7 @@ namespace BreakLimit.Globals
         public static void UnbindAllInput()
         {
             MenuInput.UnbindAllInput(GamerInput);
-            ControlOwner = 0;
+            ControlOwner = Players.ScreenManager;
             MenuInput.BindAction(GamerInput, (int)Buttons.Back, new InputMap.ActionDelegate(ComboBack));
             MenuInput.BindAction(GamerInput, (int)Buttons.Start, new InputMap.ActionDelegate(ComboStart));
             MenuInput.BindAction(GamerInput, (int)Buttons.LeftShoulder, new InputMap.ActionDelegate(ComboLBumper));
@@ -168,7 +168,7 @@ namespace BreakLimit.Globals
         public static void KillAllInput()
         {
             MenuInput.UnbindAllInput(GamerInput);
-            ControlOwner = 0;
+            ControlOwner = Players.ScreenManager;
             PlayerManager.Instance.GetPlayer(GamerInput).InputMap = null;
             GamerInput = -1;
             GamePadNum = null;
@@ -177,7 +177,7 @@ namespace BreakLimit.Globals
         }
 
         #region Delay Moves
-        public static int ControlOwner = 0;
+        public static int ControlOwner = Players.ScreenManager;
         /// <summary>
         /// This is a one-time checker. It is used to ensure that a move is done
         /// as immediate as possible.
