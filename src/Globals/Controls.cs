@@ -39,7 +39,7 @@ namespace BreakLimit.Globals
         #region InputMaps
 
         /// <summary>
-        /// This is the inputmap for our primary character, Dot.
+        /// This is the inputmap all of the game's controls are bound to.
         /// </summary>
         public static InputMap MenuInput { get; set; }
         #endregion
@@ -54,7 +54,7 @@ namespace BreakLimit.Globals
         #region SetPrimary
         /// <summary>
         /// This sets the primary GamerInput based off any value given. This is used in the
-        /// NewProfileScreen class. 
+        /// Game class, when a player presses Start.
         /// </summary>
         /// <param name="value"></param>
         public static void SetPrimaryInput(int value)
