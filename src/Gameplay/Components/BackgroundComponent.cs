@@ -152,7 +152,7 @@ namespace BreakLimit.Gameplay.Components
                     {
                         if (map != null)
                         {
-                            obj = map as T2DTileObject;
+                            obj = map;
                             for (int k = 0; k < SwapTypes.Count; k++)
                             {
                                 TorqueObjectType getType = obj.TileType.ObjectType;
@@ -166,7 +166,7 @@ namespace BreakLimit.Gameplay.Components
                         }
                     }
 
-                    T2DCollisionComponent coll = ((TorqueObject)(Owner as T2DSceneObject)).Components.
+                    T2DCollisionComponent coll = (Owner as T2DSceneObject).Components.
                         FindComponent<T2DCollisionComponent>();
                     coll.OnCollision += this.Collide;
         }

@@ -56,7 +56,7 @@ namespace BreakLimit.Gameplay.Components
                         BGResponses.PlayEffect(Explosion, this.SceneObject.Position);
                     }
                     Vector2 vec = (this.SceneObject.Position - GameObjects.CurrentGame.Ship.cameraHold.Position) * 10;
-                    vec = Helper.RotateVector(vec, ((T2DSceneObject)GameObjects.CurrentGame.Ship.Camera).Rotation);
+                    vec = Helper.RotateVector(vec, GameObjects.CurrentGame.Ship.Camera.Rotation);
                     if (!GameObjects.GameOptions.HidePoints)
                     {
                         Game.EventManager.AddScore(1.0f, Helper.ScreenCenter + vec, new Vector2(1200f, 80f), (int)(this.Points * (GameObjects.CurrentGame.Ship.Thrust / 10f)));

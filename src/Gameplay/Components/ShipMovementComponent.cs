@@ -1054,7 +1054,7 @@ namespace BreakLimit.Gameplay.Components
         public void DoCollide(T2DSceneObject ourObject, T2DSceneObject theirObject, T2DCollisionInfo info, ref T2DResolveCollisionDelegate resolve, ref T2DCollisionMaterial physicsMaterial)
         {
             //Damage Ship
-            DamageableComponent EnemyBeingCollidedWith = ((TorqueObject)theirObject).Components.FindComponent<DamageableComponent>();
+            DamageableComponent EnemyBeingCollidedWith = theirObject.Components.FindComponent<DamageableComponent>();
 
             Vector2 rotatedInfo = info.Normal;
             if (ourObject.Physics != null)
@@ -1087,7 +1087,7 @@ namespace BreakLimit.Gameplay.Components
                 tile.Life = 0;
 
                 //Destroy Tile
-                TileProfile Profile = ((TorqueObject)TileGrid).Components.FindComponent<BackgroundComponent>().TileProfiles[tile.TileProfile];
+                TileProfile Profile = TileGrid.Components.FindComponent<BackgroundComponent>().TileProfiles[tile.TileProfile];
                 SoundManager.Instance.PlaySound("BreakLimit", Tables.soundEffects[Profile.SoundString]);
                 Vector2 fixPoint = (info.Position - info.Normal * 2f - camera.Position) * 10f;
                 fixPoint = Helper.RotateVector(fixPoint, camera.Rotation);

@@ -141,15 +141,15 @@ namespace BreakLimit.Gameplay.Components
                 if (Explode != SpawnType.None)
                     BGResponses.PlayEffect(Explode, SceneObject.Position);
 
-                TemplateManagerComponent comp = (TemplateManager as T2DSceneObject).Components.FindComponent<TemplateManagerComponent>();
+                TemplateManagerComponent comp = TemplateManager.Components.FindComponent<TemplateManagerComponent>();
 
                 Assert.Fatal(comp != null, "Template Manager cannot be null!");
 
                 for (Int32 x = 0; x < SplitNumber; x++)
                 {
-                    DamageableComponent spwners = (SplitInto as T2DSceneObject).Components.FindComponent<DamageableComponent>();
+                    DamageableComponent spwners = SplitInto.Components.FindComponent<DamageableComponent>();
 
-                    T2DSceneObject split = (Game.Player as T2DSceneObject).Components.FindComponent<ObjectListComponent>().GetFromType(spwners.Spawn);
+                    T2DSceneObject split = Game.Player.Components.FindComponent<ObjectListComponent>().GetFromType(spwners.Spawn);
 
                     split.Position = (this.Owner as T2DSceneObject).Position;
                     split.Rotation = BreakLimit.Globals.Helper.RandomBetween(-180.0f, 180.0f);
@@ -159,7 +159,7 @@ namespace BreakLimit.Gameplay.Components
                     split.Layer = (this.Owner as T2DSceneObject).Layer;
 
                     // set template manager of the new asteroid
-                    SplitterComponent splitcomp = split.Components.FindComponent<SplitterComponent>() as SplitterComponent;
+                    SplitterComponent splitcomp = split.Components.FindComponent<SplitterComponent>();
                     
                     if (splitcomp != null)
                     {

@@ -54,8 +54,8 @@ namespace BreakLimit.Gameplay.Components
                 {
                     // Initialize your temp from List<T2DSceneObject> Templates at 
                     // position i.
-                    temp = ((TorqueObject)Templates[i]).Components.FindComponent<TemplateReplaceComponent>();
-                    DamageableComponent d = ((TorqueObject)Templates[i]).Components.FindComponent<DamageableComponent>();
+                    temp = Templates[i].Components.FindComponent<TemplateReplaceComponent>();
+                    DamageableComponent d = Templates[i].Components.FindComponent<DamageableComponent>();
 
                     // if the object has a TemplateReplaceComponent and there
                     // is a template to spawn
@@ -68,7 +68,7 @@ namespace BreakLimit.Gameplay.Components
                     {
                         if (Templates[i] is T2DTileLayer) // forget the tile layers (and motherships) they are already in order
                         {
-                            ((TorqueObject)Templates[i]).Components.RemoveComponent(temp);
+                            Templates[i].Components.RemoveComponent(temp);
                             TorqueObjectDatabase.Instance.Register(Templates[i]);
                             RemoveTemplates.Add(Templates[i]);
                             ProcessList.Instance.AddTickCallbackFull(Templates[i]);
@@ -103,12 +103,12 @@ namespace BreakLimit.Gameplay.Components
             }
             for (int i = 0; i < RemoveTemplates.Count; i++)
             {
-                DamageableComponent damageable = ((TorqueObject)RemoveTemplates[i]).Components.FindComponent<DamageableComponent>();
+                DamageableComponent damageable = RemoveTemplates[i].Components.FindComponent<DamageableComponent>();
                 // Delete desired instance of T2DSceneObject if behind ship
-                if (RemoveTemplates[i].Position.Y >= Lower && ((TorqueObject)RemoveTemplates[i]).IsRegistered && !(RemoveTemplates[i] is T2DTileLayer))
+                if (RemoveTemplates[i].Position.Y >= Lower && RemoveTemplates[i].IsRegistered && !(RemoveTemplates[i] is T2DTileLayer))
                 {
                     if (damageable == null || damageable.Spawn == 0)
-                        ((TorqueObject)RemoveTemplates[i]).MarkForDelete = true;
+                        RemoveTemplates[i].MarkForDelete = true;
                     else
                         T2DSceneObjectArray.Hide(RemoveTemplates[i]);
                     RemoveTemplates.RemoveAt(i);
@@ -116,7 +116,7 @@ namespace BreakLimit.Gameplay.Components
                 }
                 // OR, if marked for delete but not templated (due to whatever reason,
                 // be it weapon fire, chain explosion, or otherwise) tell it to go
-                else if (((TorqueObject)RemoveTemplates[i]).MarkForDelete || ((TorqueObject)RemoveTemplates[i]).MarkForTemplate)
+                else if (RemoveTemplates[i].MarkForDelete || RemoveTemplates[i].MarkForTemplate)
                 {
                     if (!(RemoveTemplates[i] is T2DTileLayer))
                     {

@@ -52,7 +52,7 @@ namespace BreakLimit.Gameplay.Components
 			}
 			else
 			{
-				if (!((GarageGames.Torque.Core.TorqueObject)SceneObject).MarkForTemplate && !base.Owner.MarkForDelete)
+				if (!SceneObject.MarkForTemplate && !base.Owner.MarkForDelete)
 				{
 					if (SoundEffect != null)
 					{
@@ -75,7 +75,7 @@ namespace BreakLimit.Gameplay.Components
 					else
 					{
 						SceneObject.Visible = false;
-						((TorqueObject)SceneObject).MarkForTemplate = true;
+						SceneObject.MarkForTemplate = true;
 					}
 				}
 			}
@@ -83,10 +83,10 @@ namespace BreakLimit.Gameplay.Components
 
 		public void DoCollide(T2DSceneObject ourObject, T2DSceneObject theirObject, T2DCollisionInfo info, ref T2DResolveCollisionDelegate resolve, ref T2DCollisionMaterial physicsMaterial)
 		{
-			WaspComponent wasp = ((TorqueObject)theirObject).Components.FindComponent<WaspComponent>();
+			WaspComponent wasp = theirObject.Components.FindComponent<WaspComponent>();
 			if (wasp != null)
 				return;
-			DamageableComponent damageable = ((TorqueObject)theirObject).Components.FindComponent<DamageableComponent>();
+			DamageableComponent damageable = theirObject.Components.FindComponent<DamageableComponent>();
 
 			Vector2 direction = info.Normal;
 			if (ourObject.Physics != null)
@@ -97,7 +97,7 @@ namespace BreakLimit.Gameplay.Components
 			//special case for the player movement
 			if (theirObject == GameObjects.CurrentGame.Ship.ship)
 			{
-				damageable = GameObjects.CurrentGame.Ship as DamageableComponent;
+				damageable = GameObjects.CurrentGame.Ship;
 			}
 
 			if (damageable != null)
@@ -121,7 +121,7 @@ namespace BreakLimit.Gameplay.Components
 
 				tile.Life -= Damage;
 
-				TileProfile profile = ((TorqueObject)layer).Components.FindComponent<BackgroundComponent>().TileProfiles[tile.TileProfile];
+				TileProfile profile = layer.Components.FindComponent<BackgroundComponent>().TileProfiles[tile.TileProfile];
 
 				//special case, play random "breaking" sound effects
 				GarageGames.Torque.GameUtil.SoundManager.Instance.PlaySound("BreakLimit", BreakLimit.Gameplay.Classes.Tables.soundEffects[profile.SoundString]);

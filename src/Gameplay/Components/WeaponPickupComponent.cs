@@ -97,7 +97,7 @@ namespace BreakLimit.Gameplay.Components
             {
                 SoundManager.Instance.PlaySound("BreakLimit", "pickup");
                 Vector2 blewLoc = (info.Position - info.Normal*2 - GameObjects.CurrentGame.Ship.cameraHold.Position)*10;
-                blewLoc = Helper.RotateVector(blewLoc, ((T2DSceneObject)GameObjects.CurrentGame.Ship.Camera).Rotation);
+                blewLoc = Helper.RotateVector(blewLoc, GameObjects.CurrentGame.Ship.Camera.Rotation);
                 WeaponPickupEvent mmove = new WeaponPickupEvent(1, Helper.ScreenCenter + blewLoc, 
                     new Vector2(25, Helper.ScreenHeight - 80), PassWeapon);
                 Game.EventManager.Add(mmove);
