@@ -83,10 +83,10 @@ namespace BreakLimit.Gameplay.Classes
                 frontColor = new Color(0.792f, 0.952f, 1, alpha);
             }
 
-            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, pString, backColor, frontColor, scale, 0.0f, Position + new Vector2((float)50, 0), Vector2.Zero);
-            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, GamerTag, backColor, frontColor, scale, 0.0f, Position + new Vector2((float)150, 0), Vector2.Zero);
-            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, FormatScore, backColor, frontColor, scale, 0.0f, Position + new Vector2((float)500, 0), Vector2.Zero);
-            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, Time, backColor, frontColor, scale, 0.0f, Position + new Vector2((float)1000, 0), Vector2.Zero);
+            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, pString, backColor, frontColor, scale, 0.0f, Position + new Vector2(50, 0), Vector2.Zero);
+            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, GamerTag, backColor, frontColor, scale, 0.0f, Position + new Vector2(150, 0), Vector2.Zero);
+            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, FormatScore, backColor, frontColor, scale, 0.0f, Position + new Vector2(500, 0), Vector2.Zero);
+            TextHelper.DrawText(spriteBatch, Fonts.HeaderFont, Time, backColor, frontColor, scale, 0.0f, Position + new Vector2(1000, 0), Vector2.Zero);
         }
 
         public int CompareTo(object obj)

@@ -447,10 +447,10 @@ namespace BreakLimit.Gameplay.Components
             ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].SpeedBase.PrimaryKey = Thrust * .50f;
             ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].SpeedBase.PrimaryKey = Thrust * .375f;
 
-            ((T2DParticleEffect)stars[0]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 2.9f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[1]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 3.5f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 5.3f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 7.6f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[0]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 2.9f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[1]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 3.5f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 5.3f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 7.6f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
 
             //Move Stars
             ((T2DScroller)stars[4]).ScrollRateY = -Thrust / 20;
@@ -499,10 +499,10 @@ namespace BreakLimit.Gameplay.Components
             ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].SpeedBase.PrimaryKey = Thrust * .50f;
             ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].SpeedBase.PrimaryKey = Thrust * .375f;
 
-            ((T2DParticleEffect)stars[0]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 2.9f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[1]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 3.5f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 5.3f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
-            ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 7.6f * ((float)Math.Sqrt((double)Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[0]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 2.9f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[1]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 3.5f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[2]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 5.3f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
+            ((T2DParticleEffect)stars[3]).CurrentEffectData.EmitterDataList[0].ParticleLifeBase.PrimaryKey = 7.6f * ((float)Math.Sqrt(Thrust) / Thrust * 4.47f);
 
             //Move Stars
             ((T2DScroller)stars[4]).ScrollRateY = -Thrust / 20;
@@ -615,7 +615,7 @@ namespace BreakLimit.Gameplay.Components
             {
                 Vector2 end = new Vector2(ship.Position.X, EndPoint);
                 float currentDis = Vector2.Distance(ship.Position, end);
-                CompletionPercent = (float) Math.Round((double) ((1f - currentDis / 17133f) * 100f), 2);
+                CompletionPercent = (float) Math.Round((1f - currentDis / 17133f) * 100f, 2);
                 if (CompletionPercent > 100f)
                 {
                     CompletionPercent = 100f;
