@@ -84,7 +84,7 @@ namespace BreakLimit.Gameplay.Components
                                 ProcessList.Instance.AddAnimationCallback(Templates[i]);
                         }
                     }
-                    else if (d == null || d.Spawn == 0)
+                    else if (d == null || d.Spawn == SpawnType.None)
                     {
                         RemoveTemplates.Add(Templates[i]);
                         if (!Templates[i].IsRegistered)
@@ -107,7 +107,7 @@ namespace BreakLimit.Gameplay.Components
                 // Delete desired instance of T2DSceneObject if behind ship
                 if (RemoveTemplates[i].Position.Y >= Lower && RemoveTemplates[i].IsRegistered && !(RemoveTemplates[i] is T2DTileLayer))
                 {
-                    if (damageable == null || damageable.Spawn == 0)
+                    if (damageable == null || damageable.Spawn == SpawnType.None)
                         RemoveTemplates[i].MarkForDelete = true;
                     else
                         T2DSceneObjectArray.Hide(RemoveTemplates[i]);
