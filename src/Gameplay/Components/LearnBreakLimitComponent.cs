@@ -46,7 +46,7 @@ namespace BreakLimit.Gameplay.Components
         {
             base.CopyTo(obj);
         }
-        public void DoVictory(T2DSceneObject ourObject, T2DSceneObject theirObject, T2DCollisionInfo info, ref T2DResolveCollisionDelegate resolve,
+        public void DoTutorial(T2DSceneObject ourObject, T2DSceneObject theirObject, T2DCollisionInfo info, ref T2DResolveCollisionDelegate resolve,
             ref T2DCollisionMaterial physicsMaterial)
         {
             if (theirObject == GameObjects.CurrentGame.Ship.ship)
@@ -85,7 +85,7 @@ namespace BreakLimit.Gameplay.Components
                 return false;
 
             T2DCollisionComponent component = (Owner as T2DSceneObject).Components.FindComponent<T2DCollisionComponent>();
-            component.OnCollision += DoVictory;
+            component.OnCollision += DoTutorial;
             return true;
         }
 
