@@ -143,8 +143,8 @@ namespace BreakLimit.Gameplay.Components
             }
             // The owner also needs a T2DCollisionComponent; subscribing here is the only thing
             // that makes Sychronize run.
-            T2DCollisionComponent theAreEffected = (owner as T2DSceneObject).Components.FindComponent<T2DCollisionComponent>();
-            theAreEffected.OnCollision += new T2DOnCollisionDelegate(Sychronize);
+            T2DCollisionComponent collider = (owner as T2DSceneObject).Components.FindComponent<T2DCollisionComponent>();
+            collider.OnCollision += new T2DOnCollisionDelegate(Sychronize);
             return true;
         }
         protected override void _OnUnregister()
