@@ -145,8 +145,8 @@ namespace BreakLimit.Gameplay.Components
 
             Game.LocalScores.addEntry(SetInt, entry, null);
             
-            GameEndScreen Gameplay = new GameEndScreen(new Vector2(50, 100), true);
-            Game.ScreenManager.AddScreen(Gameplay);
+            GameEndScreen endScreen = new GameEndScreen(new Vector2(50, 100), true);
+            Game.ScreenManager.AddScreen(endScreen);
             Game.ScreenManager.Storage.Save();
         }
 
@@ -173,8 +173,8 @@ namespace BreakLimit.Gameplay.Components
 
             Game.LocalScores.addEntry(SetInt, entry, null);
 
-            GameEndScreen Gameplay = new GameEndScreen(new Vector2(50, 100), false);
-            Game.ScreenManager.AddScreen(Gameplay);
+            GameEndScreen endScreen = new GameEndScreen(new Vector2(50, 100), false);
+            Game.ScreenManager.AddScreen(endScreen);
             Game.ScreenManager.Storage.Save();
         }
 
