@@ -209,13 +209,13 @@ namespace BreakLimit.Gameplay.Classes
       ProjectileArray projType = Game.Player.Components.FindComponent<ShipMovementComponent>().Bullets
         .BulletTypes[0];
 
-      T2DSceneObject rightBullet = projType.NextShot();
-      rightBullet.Position = shooter.Position;
+      T2DSceneObject midBullet = projType.NextShot();
+      midBullet.Position = shooter.Position;
       float shipRotation = Helper.AngleFromVector(fireDir);
       Vector2 bulletDirection = new Vector2(fireDir.X*projType.Speed, thrust + fireDir.Y*projType.Speed);
-      T2DPhysicsComponent bPhysics = rightBullet.Components.FindComponent<T2DPhysicsComponent>();
+      T2DPhysicsComponent bPhysics = midBullet.Components.FindComponent<T2DPhysicsComponent>();
 
-      rightBullet.Rotation = shipRotation;
+      midBullet.Rotation = shipRotation;
 
       bPhysics.VelocityY = bulletDirection.Y;
       bPhysics.VelocityX = bulletDirection.X;
@@ -230,14 +230,14 @@ namespace BreakLimit.Gameplay.Classes
       bPhysics1.VelocityY = bulletDirection.Y;
       bPhysics1.VelocityX = bulletDirection.X;
 
-      T2DSceneObject midBullet = projType.NextShot();
-      midBullet.Position = shooter.Position;
-      midBullet.Rotation = -3;
-      T2DPhysicsComponent bPhysics2 = midBullet.Components.FindComponent<T2DPhysicsComponent>();
+      T2DSceneObject rightBullet = projType.NextShot();
+      rightBullet.Position = shooter.Position;
+      rightBullet.Rotation = -3;
+      T2DPhysicsComponent bPhysics2 = rightBullet.Components.FindComponent<T2DPhysicsComponent>();
       bulletDirection = Helper.RotateVector(
         new Vector2(fireDir.X*projType.Speed, thrust + fireDir.Y*projType.Speed), 3);
 
-      midBullet.Rotation += shipRotation;
+      rightBullet.Rotation += shipRotation;
       bPhysics2.VelocityY = bulletDirection.Y;
       bPhysics2.VelocityX = bulletDirection.X;
     }
