@@ -3,7 +3,7 @@ using GarageGames.Torque.Core;
 namespace BreakLimit.Gameplay.Classes
 {
     /// <summary>
-    /// Lists the types of weapons that can be obtained at the end of a main quest
+    /// Lists the types of weapons the ship can fire; a weapon pickup hands one on
     /// </summary>
     [TorqueXmlSchemaType]
     public enum WeaponType
