@@ -14,8 +14,8 @@ namespace BreakLimit.Interface.Templates
     public abstract class MenuScreen : GameScreen
     {
         private const int CancelButton = 2048;
-        private const int StartButton = 1024;
-        private const int SelectButton = 16;
+        private const int SelectButton = 1024;
+        private const int StartButton = 16;
         private const int DownButton = 2;
         private const int UpButton = 1;
         private const int StickAxis = 32768;
@@ -115,8 +115,8 @@ namespace BreakLimit.Interface.Templates
             ControlInt=Helper.GetNewInt();
             Controls.ControlOwner = ControlInt;
             Controls.MenuInput.BindAction(Controls.GamerInput, CancelButton, new InputMap.ActionDelegate(MenuCancel));
-            Controls.MenuInput.BindAction(Controls.GamerInput, StartButton, new InputMap.ActionDelegate(MenuSelect));
             Controls.MenuInput.BindAction(Controls.GamerInput, SelectButton, new InputMap.ActionDelegate(MenuSelect));
+            Controls.MenuInput.BindAction(Controls.GamerInput, StartButton, new InputMap.ActionDelegate(MenuSelect));
             Controls.MenuInput.BindAction(Controls.GamerInput, DownButton, new InputMap.ActionDelegate(MenuDown));
             Controls.MenuInput.BindAction(Controls.GamerInput, UpButton, new InputMap.ActionDelegate(MenuUp));
             Controls.MenuInput.BindMove(Controls.GamerInput, StickAxis, StickMove, 0);
