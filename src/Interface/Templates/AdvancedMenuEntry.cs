@@ -166,12 +166,12 @@ namespace BreakLimit.Interface.Templates
         public override void UnloadContent() { }
 
         // Current hidepoint options, and _old_ options in case they revert to an old setting
-        private bool _vibrate;
-        private bool _oldvibrate;
+        private bool _hidePoints;
+        private bool _oldHidePoints;
         public bool HidePoints
         {
-            get { return _vibrate; }
-            set { _oldvibrate = value; _vibrate = value; }
+            get { return _hidePoints; }
+            set { _oldHidePoints = value; _hidePoints = value; }
         }
 
         // Needed text
@@ -183,23 +183,23 @@ namespace BreakLimit.Interface.Templates
             switch (move)
             {
                 case MoveType.Left:
-                    if (!_vibrate)
-                        _vibrate = true;
+                    if (!_hidePoints)
+                        _hidePoints = true;
                     else SoundManager.Instance.PlaySound("BreakLimit", "menu_error");
                     break;
                 case MoveType.Right:
-                    if (_vibrate)
-                        _vibrate = false;
+                    if (_hidePoints)
+                        _hidePoints = false;
                     else SoundManager.Instance.PlaySound("BreakLimit", "menu_error");
                     break;
                 case MoveType.Set:
                     Locked = !Locked;
-                    HidePoints = _vibrate;
+                    HidePoints = _hidePoints;
                     break;
 
                 case MoveType.Cancel:
                     Locked = !Locked;
-                    HidePoints = _oldvibrate;
+                    HidePoints = _oldHidePoints;
                     break;
             }
             GameObjects.GameOptions.HidePoints = HidePoints;
