@@ -106,22 +106,22 @@ namespace BreakLimit.Interface.Screens
 			this.speed.AppendNumber((int) (ship.Thrust * 100));
 			// Play time is formatted as zero-padded minutes, seconds and milliseconds; 1 min 5 s
 			// 42 ms gives "01:05:042".
-			TimeSpan remaining = GameObjects.CurrentGame.Played;
+			TimeSpan played = GameObjects.CurrentGame.Played;
 			this.time.Clear();
 			// From one hour on, the readout stays at its maximum instead of wrapping the minutes.
-			if (remaining.Hours > 0) {
+			if (played.Hours > 0) {
 				this.time.Append("59:59:999");
 			}
 			else {
-				if (remaining.Minutes < 10) this.time.Append("0");
-				this.time.AppendNumber(remaining.Minutes);
+				if (played.Minutes < 10) this.time.Append("0");
+				this.time.AppendNumber(played.Minutes);
 				this.time.Append(":");
-				if (remaining.Seconds < 10) this.time.Append("0");
-				this.time.AppendNumber(remaining.Seconds);
+				if (played.Seconds < 10) this.time.Append("0");
+				this.time.AppendNumber(played.Seconds);
 				this.time.Append(":");
-				if (remaining.Milliseconds < 100) this.time.Append("0");
-				if (remaining.Milliseconds < 10) this.time.Append("0");
-				this.time.AppendNumber(remaining.Milliseconds);
+				if (played.Milliseconds < 100) this.time.Append("0");
+				if (played.Milliseconds < 10) this.time.Append("0");
+				this.time.AppendNumber(played.Milliseconds);
 			}
 
 			// A drop since the last frame starts the half-second hit flash; the ShieldMAX check
@@ -358,13 +358,13 @@ namespace BreakLimit.Interface.Screens
 				sshield = GameObjects.CurrentGame.Ship.Shields;
 				smaxshield = GameObjects.CurrentGame.Ship.ShieldMAX;
 
-				// sShieldG feeds the red channel and sShieldR the green: full shields give green
-				// (0,1,0), half give yellow (1,1,0), a quarter gives (1,0.5,0) and zero gives red.
-				sShieldG = 1.0f - MathHelper.Clamp((sshield - (smaxshield / 2.0f)) / (smaxshield / 2.0f), 0.0f, 1.0f);
-				sShieldR = MathHelper.Clamp(sshield / (smaxshield / 2.0f), 0.0f, 1.0f);
+				// Full shields give green (0,1,0), half give yellow (1,1,0), a quarter gives
+				// (1,0.5,0) and zero gives red.
+				sShieldR = 1.0f - MathHelper.Clamp((sshield - (smaxshield / 2.0f)) / (smaxshield / 2.0f), 0.0f, 1.0f);
+				sShieldG = MathHelper.Clamp(sshield / (smaxshield / 2.0f), 0.0f, 1.0f);
 
-				sc = new Color(sShieldG * 0.50f, sShieldR * 0.50f, 0, alpha);
-				tc = new Color(sShieldG, sShieldR, 0, alpha);
+				sc = new Color(sShieldR * 0.50f, sShieldG * 0.50f, 0, alpha);
+				tc = new Color(sShieldR, sShieldG, 0, alpha);
 			}
 			// The shield icon and its 240-pixel bar shift down with speedScale like the other
 			// left-hand readouts; the fill is Shields over ShieldMAX.
