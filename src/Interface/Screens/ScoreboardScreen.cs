@@ -402,7 +402,7 @@ namespace BreakLimit.Interface.Screens
             Color white = new Color(Color.White, alpha);
             Color black = new Color(Color.Black, alpha);
             Color gold = new Color(1f * 0.874f, 1f * 0.741f, 1f * 0.121f, alpha);
-            Color blue = new Color(.4f, .349f, .121f, alpha);
+            Color darkGold = new Color(.4f, .349f, .121f, alpha);
 
             ScreenManager.FadeBackBufferToBlack((int)(TransitionAlpha * .4f));
 
@@ -427,9 +427,9 @@ namespace BreakLimit.Interface.Screens
                 Images.DrawButtonDescription(ScreenManager.SpriteBatch, ButtonImages.ButtonRB, "Show Online Scores", true, new Vector2(700, Helper.ScreenHeight - 50), white, black);
             }
 
-            myRank.Draw(ScreenManager.SpriteBatch, gold, blue, new Vector2(100, Helper.ScreenHeight - 100));
+            myRank.Draw(ScreenManager.SpriteBatch, gold, darkGold, new Vector2(100, Helper.ScreenHeight - 100));
             
-            TextHelper.DrawText(ScreenManager.SpriteBatch, Fonts.TextFont, myRank.RankDescription, blue, gold, 1f, 0f, new Vector2(650, Helper.ScreenHeight - 130), Vector2.Zero);
+            TextHelper.DrawText(ScreenManager.SpriteBatch, Fonts.TextFont, myRank.RankDescription, darkGold, gold, 1f, 0f, new Vector2(650, Helper.ScreenHeight - 130), Vector2.Zero);
         }
     }
 }
