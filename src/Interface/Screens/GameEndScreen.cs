@@ -124,7 +124,7 @@ namespace BreakLimit.Interface.Screens
                     {
                         if (entries[i] != null)
                         {
-                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, (long)entries[i].Score, entries[i].Time);
+                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, entries[i].Score, entries[i].Time);
                         }
                         else
                         {
@@ -140,14 +140,14 @@ namespace BreakLimit.Interface.Screens
                     {
                         if (entries[i] != null)
                         {
-                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, (long)entries[i].Score, entries[i].Time);
+                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, entries[i].Score, entries[i].Time);
                         }
                         else
                         {
                             scores.Add(i + 95, "-Open-", 150 - i, "00:00:000");
                         }
                     }
-                    scores.Add(101, BreakLimit.Globals.GameObjects.CurrentGame.ProfileName, (long)BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Score, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Time);
+                    scores.Add(101, BreakLimit.Globals.GameObjects.CurrentGame.ProfileName, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Score, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Time);
                 }
             }
             else
@@ -160,7 +160,7 @@ namespace BreakLimit.Interface.Screens
                     {
                         if (entries[i] != null)
                         {
-                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, (long)entries[i].Score, entries[i].Time);
+                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, entries[i].Score, entries[i].Time);
                         }
                         else
                         {
@@ -176,14 +176,14 @@ namespace BreakLimit.Interface.Screens
                     {
                         if (entries[i] != null)
                         {
-                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, (long)entries[i].Score, entries[i].Time);
+                            scores.Add(entries[i].RankAtLastPageFill, entries[i].Gamertag, entries[i].Score, entries[i].Time);
                         }
                         else
                         {
                             scores.Add(i + 95, "-Open-", 150 - i, "00:00:000");
                         }
                     }
-                    scores.Add(101, BreakLimit.Globals.GameObjects.CurrentGame.ProfileName, (long)BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Score, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Time);
+                    scores.Add(101, BreakLimit.Globals.GameObjects.CurrentGame.ProfileName, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Score, BreakLimit.Globals.GameObjects.CurrentGame.CurrentScore.Time);
                 }
             }
             scores.SelectGamer(BreakLimit.Globals.GameObjects.CurrentGame.ProfileName);

@@ -107,7 +107,7 @@ namespace BreakLimit.Interface.Templates
             if (logoTexture != null)
             {
                 Vector2 pos = (Helper.ScreenCenter) - new Vector2(logoTexture.Width / 2f, logoTexture.Height / 2f);
-                ScreenManager.SpriteBatch.Draw(logoTexture, pos, new Color(255, 255, 255, (Byte)TransitionAlpha));
+                ScreenManager.SpriteBatch.Draw(logoTexture, pos, new Color(255, 255, 255, TransitionAlpha));
             }
         }
 
