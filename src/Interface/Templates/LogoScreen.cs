@@ -97,8 +97,6 @@ namespace BreakLimit.Interface.Templates
 
         public override void Draw(GameTime gameTime)
         {
-            Single time = (Single)gameTime.ElapsedGameTime.TotalSeconds;
-
             if (!IsExiting)
                 ScreenManager.SpriteBatch.Draw(bgTexture, rect, null, Color.Black, 0.0f, Vector2.Zero, SpriteEffects.None, 0.5f);
 

@@ -132,7 +132,6 @@ namespace BreakLimit.Interface.Templates
 
         public override void Draw(GameTime gameTime)
         {   
-            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
             ScreenManager.SpriteBatch.Draw(bgTexture, rect, null, new Color(0, 0, 0, TransitionAlpha), 0, Vector2.Zero,
                 SpriteEffects.None, 0.5f);
             if (logoTexture != null && logoTexture != Game.ScreenManager.blankTexture)
